@@ -1,0 +1,11 @@
+using UI.TextWindowExtention.Option;
+
+namespace UI
+{
+    /// <summary>
+    /// Dialogue body text panel.
+    /// </summary>
+    public class UITextWindowLabel : UITextWindowOption
+    {
+    }
+}
