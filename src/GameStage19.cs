@@ -4,10 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UI;
 using EscapeSystem;
-using CharacterUnit;
-using ItemObjectXML.ItemSerialize;
-using UI.InformationScreenInput;
-using StoneInput;
 using GameExtention;
 
 /// <summary>

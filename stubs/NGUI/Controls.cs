@@ -33,7 +33,7 @@ public class UIButton : UIButtonColor
 
     public void OnClick()
     {
-        if (isEnabled) EventDelegate.Execute(onClick);
+        if (isEnabled) EventDelegate.Execute(onClick, this);
     }
 }
 

@@ -41,14 +41,31 @@ public class EventDelegate
             {
                 if (m.Name != methodName) continue;
                 int count = m.GetParameters().Length;
-                if (withArgs == null && count == args.Length) withArgs = m;
+                if (withArgs == null && count == args.Length && Adapt(m, args) != null) withArgs = m;
                 if (noArgs == null && count == 0) noArgs = m;
             }
         }
-        if (withArgs != null) withArgs.Invoke(target, args);
+        if (withArgs != null) withArgs.Invoke(target, Adapt(withArgs, args));
         else if (noArgs != null) noArgs.Invoke(target, null);
         else return false;
         return true;
+    }
+
+    /// <summary>The arguments as the method's parameters take them: a component argument stands for its
+    /// object, so a parameter of another component type gets that object's component; null if none fits.</summary>
+    private static object[] Adapt(MethodInfo m, object[] args)
+    {
+        var parameters = m.GetParameters();
+        var result = new object[args.Length];
+        for (int i = 0; i < args.Length; i++)
+        {
+            System.Type type = parameters[i].ParameterType;
+            object arg = args[i];
+            if (arg != null && !type.IsInstanceOfType(arg) && arg is Component c) arg = c.gameObject.GetComponent(type);
+            if (arg != null && !type.IsInstanceOfType(arg)) return null;
+            result[i] = arg;
+        }
+        return result;
     }
 
     /// <summary>Runs every delegate of the list (a copy, so the list may change meanwhile).</summary>

@@ -276,9 +276,13 @@ namespace UnityEngine
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
 
+        /// <summary>Opening a link is reported, as there is no browser or mailer here.</summary>
+        public static void OpenURL(string url) { Console.WriteLine("[url] " + url); }
+
         internal static void Log(string message, string stack, LogType type)
         {
             Console.WriteLine(type == LogType.Log ? message : "[" + type + "] " + message);
+            if (type == LogType.Exception) Console.WriteLine(stack);
             logMessageReceived?.Invoke(message, stack, type);
         }
     }

@@ -80,10 +80,10 @@ namespace UnityEngine
         /// <summary>Frames per second of simulated time.</summary>
         public const float FrameTime = 1f / 60f;
 
-        /// <summary>Coroutines that wait on the next frame or on a time, i.e. something still moving.</summary>
-        public static int MovingCoroutines
+        /// <summary>The owners of coroutines that wait on the next frame or on a time, i.e. something still moving.</summary>
+        public static IEnumerable<MonoBehaviour> MovingCoroutineOwners
         {
-            get { return coroutines.Count(c => !c.done && (c.waitframe >= 0 || c.waituntil >= 0f)); }
+            get { return coroutines.Where(c => !c.done && (c.waitframe >= 0 || c.waituntil >= 0f)).Select(c => c.owner).ToList(); }
         }
 
         /// <summary>Runs one frame: scene loads, input, Start, Update, coroutines, engine components.</summary>

@@ -1,0 +1,61 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using UnityEngine;
+
+namespace ActTransmission
+{
+    /// <summary>
+    /// ゲームのサーバーとの通信
+    /// </summary>
+    public static class DataTransmission
+    {
+        /// <summary>
+        /// The server address is a setting (GAME_SERVER_URL); by default it points at this machine.
+        /// </summary>
+        public static string ServerUrl = GetServerUrl();
+
+        static readonly HttpClient client = new HttpClient() { Timeout = TimeSpan.FromSeconds(10) };
+
+        static string GetServerUrl()
+        {
+            string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+            return string.IsNullOrEmpty(url) ? "http://127.0.0.1:8080" : url;
+        }
+
+        /// <summary>
+        /// datasをフォームでServerUrl/logへ送る。失敗はログに出すだけ
+        /// </summary>
+        /// <param name="flag">
+        /// Nothing at the one call (GameStage25, which passes false) says what it means; it is read as
+        /// "send", so false sends nothing.
+        /// </param>
+        public static IEnumerator LogToServer(bool flag, PostData[] datas)
+        {
+            if (!flag)
+            {
+                yield break;
+            }
+
+            FormUrlEncodedContent content = new FormUrlEncodedContent(
+                datas.Select(data => new KeyValuePair<string, string>(data.key, data.value)));
+            var task = client.PostAsync(ServerUrl + "/log", content);
+            while (!task.IsCompleted)
+            {
+                yield return null;
+            }
+
+            if (task.IsFaulted || task.IsCanceled)
+            {
+                string reason = task.Exception != null ? task.Exception.GetBaseException().Message : "timeout";
+                Debug.Log("LogToServer failed: " + reason);
+            }
+            else
+            {
+                Debug.Log("LogToServer: " + (int)task.Result.StatusCode + " " + task.Result.StatusCode);
+            }
+        }
+    }
+}

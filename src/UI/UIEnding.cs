@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace UI
+{
+    /// <summary>
+    /// エンディング画面
+    /// </summary>
+    public class UIEnding : MonoBehaviour
+    {
+    }
+}
