@@ -28,17 +28,9 @@ namespace ActTransmission
         /// <summary>
         /// datasをフォームでServerUrl/logへ送る。失敗はログに出すだけ
         /// </summary>
-        /// <param name="flag">
-        /// Nothing at the one call (GameStage25, which passes false) says what it means; it is read as
-        /// "send", so false sends nothing.
-        /// </param>
+        /// <param name="flag">trueなら成功した返事もログに出す（送るのはいつも）</param>
         public static IEnumerator LogToServer(bool flag, PostData[] datas)
         {
-            if (!flag)
-            {
-                yield break;
-            }
-
             FormUrlEncodedContent content = new FormUrlEncodedContent(
                 datas.Select(data => new KeyValuePair<string, string>(data.key, data.value)));
             var task = client.PostAsync(ServerUrl + "/log", content);
@@ -52,7 +44,7 @@ namespace ActTransmission
                 string reason = task.Exception != null ? task.Exception.GetBaseException().Message : "timeout";
                 Debug.Log("LogToServer failed: " + reason);
             }
-            else
+            else if (flag)
             {
                 Debug.Log("LogToServer: " + (int)task.Result.StatusCode + " " + task.Result.StatusCode);
             }
