@@ -80,10 +80,14 @@ namespace UnityEngine
         /// <summary>Frames per second of simulated time.</summary>
         public const float FrameTime = 1f / 60f;
 
-        /// <summary>The owners of coroutines that wait on the next frame or on a time, i.e. something still moving.</summary>
+        /// <summary>The owners of coroutines that wait on the next frame or on a time (not on a condition), i.e. something still moving.</summary>
         public static IEnumerable<MonoBehaviour> MovingCoroutineOwners
         {
-            get { return coroutines.Where(c => !c.done && (c.waitframe >= 0 || c.waituntil >= 0f)).Select(c => c.owner).ToList(); }
+            get
+            {
+                return coroutines.Where(c => !c.done && (c.waitframe >= 0 || c.waituntil >= 0f) && !(c.stack.Peek() is CustomYieldInstruction))
+                    .Select(c => c.owner).ToList();
+            }
         }
 
         /// <summary>Runs one frame: scene loads, input, Start, Update, coroutines, engine components.</summary>
