@@ -80,14 +80,18 @@ namespace UnityEngine
         /// <summary>Frames per second of simulated time.</summary>
         public const float FrameTime = 1f / 60f;
 
-        /// <summary>The owners of coroutines that wait on the next frame or on a time (not on a condition), i.e. something still moving.</summary>
+        /// <summary>The owners of coroutines that still move: they wait on the next frame, a time or a scene
+        /// load, or on another coroutine that moves (not on a condition).</summary>
         public static IEnumerable<MonoBehaviour> MovingCoroutineOwners
         {
-            get
-            {
-                return coroutines.Where(c => !c.done && (c.waitframe >= 0 || c.waituntil >= 0f) && !(c.stack.Peek() is CustomYieldInstruction))
-                    .Select(c => c.owner).ToList();
-            }
+            get { return coroutines.Where(Moving).Select(c => c.owner).ToList(); }
+        }
+
+        private static bool Moving(Coroutine c)
+        {
+            if (c.done) return false;
+            if (c.waitingon != null) return Moving(c.waitingon);
+            return (c.waitframe >= 0 || c.waituntil >= 0f || c.waitop != null) && !(c.stack.Peek() is CustomYieldInstruction);
         }
 
         /// <summary>Runs one frame: scene loads, input, Start, Update, coroutines, engine components.</summary>
