@@ -55,16 +55,16 @@ public class Tenkey : MonoBehaviour
 		pushedkey_delegate = pushedevent;
 	}
 	/// <summary>
-	/// Always flashes the red lamp for 0.15 seconds, whatever index is passed.
+	/// Flashes the lamp for 0.15 seconds.
 	/// </summary>
 	public IEnumerator ITenkeyLampActive(TenkeyLamp index)
 	{
 		if(tenkeylamps.Count == 0)
 			yield break;
 		
-		SetLampActive(TenkeyLamp.Red,  true);
+		SetLampActive(index,  true);
 		yield return new WaitForSeconds(0.15f);
-		SetLampActive(TenkeyLamp.Red, false);
+		SetLampActive(index, false);
 	}
 	public void SetLampActive(TenkeyLamp index, bool isactive)
 	{
