@@ -246,6 +246,8 @@ public class GameStage04 : BaseGameManager
             if (tweenergimoire.gameObject.activeSelf)
             {
                 tweenergimoire.Play();
+                // Closing turned the book's collider off; opening makes it takable again.
+                itemgimoire.IsColl = true;
             }
 
             return;
