@@ -1,5 +1,7 @@
+using ActTransmission;
 using EscapeSystem;
 using GameExtention;
+using Server;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,18 +25,23 @@ namespace Host
         private readonly Dictionary<Animator, string> animations = new Dictionary<Animator, string>();
         private readonly HashSet<UITweener> moving = new HashSet<UITweener>();
         private string lastline = string.Empty, lastview, lastitems, lastfire, lastclear, lastmenu;
+        private bool lastfade;
 
         public int Stage { get; private set; }
         public bool Quit { get; private set; }
 
-        public Player(int stage, TextWriter output)
+        /// <param name="lists">scene lists built after the stage's own (a variant of its objects)</param>
+        public Player(int stage, TextWriter output, params string[] lists)
         {
             Stage = stage;
-            this.output = output;
+            // What the stand-ins print (ads, web view, server, logs) goes to the same output.
+            this.output = TextWriter.Synchronized(output);
+            Console.SetOut(this.output);
+            GameServer.Start(DataTransmission.ServerUrl);
             string id = stage.ToString("00");
             Engine.Reset();
             AudioController.Played.Clear();
-            SceneManager.AddToBuild("Stage" + id, stage, () => new SceneList(id).Build("Stage", "Stage" + id));
+            SceneManager.AddToBuild("Stage" + id, stage, () => new SceneList(id).Build(new[] { "Stage", "Stage" + id }.Concat(lists).ToArray()));
             SceneManager.AddToBuild("UI", 100, () => new SceneList(id).Build("UI"));
             SceneManager.LoadScene("Stage" + id);
             Settle();
@@ -196,6 +203,8 @@ namespace Host
                 output.WriteLine("text: " + (plate.IsActive && !string.IsNullOrEmpty(plate.Label) ? plate.Label + ": " : "") + label);
             }
             lastline = window.IsActive ? label : string.Empty;
+            if (CameraFade.IsActive && !lastfade) output.WriteLine("screen fade");
+            lastfade = CameraFade.IsActive;
             foreach (var anima in AllLoaded<Animator>())
             {
                 animations.TryGetValue(anima, out var before);

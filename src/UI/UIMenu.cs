@@ -187,9 +187,9 @@ namespace UI
                 {
                         button.back.EventExecute();
                 }
-                // istextwindow is never cleared here, so the window reappears on every later Back.
                 if (istextwindow)
                 {
+                    istextwindow = false;
                     manager.GetUIManager.GetTextWindow.IsActive = true;
                 }
 

@@ -6,8 +6,8 @@ using UnityEngine;
 
 public class NGUIWebview : MonoBehaviour
 {
-    // The address is a setting, pointed at this machine.
-    [SerializeField] private string url = "http://127.0.0.1:8080/hint";
+    // The page's path on the game's server, whose address is a setting (DataTransmission.ServerUrl).
+    [SerializeField] private string url = "/hint";
 
     public List<GetDataObj> getdatas = new List<GetDataObj>();
     private bool visible = false;
@@ -33,7 +33,7 @@ public class NGUIWebview : MonoBehaviour
     {
         visible = true;
         string query = string.Join("&", getdatas.Select(d => d.data.key + "=" + Uri.EscapeDataString(d.data.value ?? "")));
-        Console.Out.WriteLine("[webview] show " + url + (query.Length > 0 ? "?" + query : ""));
+        Console.Out.WriteLine("[webview] show " + ActTransmission.DataTransmission.ServerUrl + url + (query.Length > 0 ? "?" + query : ""));
     }
 
     public void Hide()
