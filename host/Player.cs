@@ -165,7 +165,8 @@ namespace Host
         {
             if (Engine.MovingCoroutineOwners.Any(o => !Ambient(o))) return true;
             return AllLoaded<UITweener>().Any(t => t.enabled && t.style == UITweener.Style.Once && !Ambient(t))
-                || AllLoaded<Animator>().Any(a => a.IsPlaying);
+                || AllLoaded<Animator>().Any(a => a.IsPlaying)
+                || AllLoaded<ParticleSystem>().Any(p => p.isPlaying && !p.loop && p.gameObject.activeInHierarchy);
         }
 
         private static bool Ambient(Component c)
