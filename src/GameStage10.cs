@@ -101,12 +101,13 @@ public class GameStage10 : BaseGameManager
     protected override void EscapeDoorOpen(bool isfirst = true)
     {
 
-        // Holding the water bottle starts the ripple sequence and returns without opening.
+        // Holding the water bottle uses it, starts the ripple sequence and returns without opening.
         // Otherwise a message shows if the stage is not cleared, and the door opens once it is.
         if (Session.GetBoolean("水入りボトル(アイテム)",false))
         {
 
             AudioController.Play("st_05_10_19_水");
+            GetItem.ItemUsed("水入りボトル(アイテム)");
 
             OnSetWater();
             return;
