@@ -283,6 +283,7 @@ public class GameStage11 : BaseGameManager
         {
             //石版を出現させるアニメーション
             lithographpos.Play();
+            itemlithograph.IsColl = true;
         }
         else
         {
