@@ -193,14 +193,14 @@ public class GameStage13 : BaseGameManager
 				// The cards slide out only while they are still present, meaning they have not yet
 				// been collected.
 				if (cardspos.gameObject.activeSelf) cardspos.Play();
+				itemcards.IsColl = true;
 			}
 			else
 			{
 				if (cardspos.gameObject.activeSelf)
 				{
 					cardspos.ResetToBeginning();
-					// Cards are not tappable after a reset. Presumably the tween's finish handler
-					// turns this back on, but that handler is not set up here.
+					// Cards are not tappable after a reset, until the lid opens again.
 					itemcards.IsColl = false;
 				}
 			}
