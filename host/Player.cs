@@ -54,6 +54,7 @@ namespace Host
             {
                 case "": return;
                 case "tap": Tap(arg); break;
+                case "drag": Drag(arg); break;
                 case "item": Item(arg); break;
                 case "left": Click("UI Root/ToolBar/Bottom/Left"); break;
                 case "right": Click("UI Root/ToolBar/Bottom/Right"); break;
@@ -82,20 +83,42 @@ namespace Host
         /// <summary>A tap on the named object in view: the open close-up, else the background in the centre.</summary>
         private void Tap(string name)
         {
-            var up = Manager.GetUpScreen;
-            Transform view = up.IsUp ? up.GetUpObj(up.GetUpName).transform : CurrentBackground();
-            var target = view.GetComponentsInChildren<Collider2D>(false)
-                .FirstOrDefault(c => c.name == name || Path(c.transform).EndsWith("/" + name));
-            if (target == null)
-            {
-                output.WriteLine("nothing named " + name + " in view");
-                return;
-            }
+            var target = InView(name);
+            if (target == null) return;
             var point = target.bounds.center;
             Input.SetPointer(point, true);
             Frame();
             Input.SetPointer(point, false);
             Frame();
+        }
+
+        /// <summary>A drag, `drag NAME DX DY`: press on the object, move the pointer by DX,DY over a few frames, release.</summary>
+        private void Drag(string arg)
+        {
+            var parts = arg.Split(' ');
+            var target = InView(parts[0]);
+            if (target == null) return;
+            var point = target.bounds.center;
+            var by = new Vector3(float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture), 0);
+            Input.SetPointer(point, true);
+            Frame();
+            for (int i = 1; i <= 5; i++)
+            {
+                Input.SetPointer(point + by * (i / 5f), true);
+                Frame();
+            }
+            Input.SetPointer(point + by, false);
+            Frame();
+        }
+
+        private Collider2D InView(string name)
+        {
+            var up = Manager.GetUpScreen;
+            Transform view = up.IsUp ? up.GetUpObj(up.GetUpName).transform : CurrentBackground();
+            var target = view.GetComponentsInChildren<Collider2D>(false)
+                .FirstOrDefault(c => c.name == name || Path(c.transform).EndsWith("/" + name));
+            if (target == null) output.WriteLine("nothing named " + name + " in view");
+            return target;
         }
 
         private void Item(string tag)
