@@ -26,6 +26,7 @@ namespace Host
         private readonly HashSet<UITweener> moving = new HashSet<UITweener>();
         private string lastline = string.Empty, lastview, lastitems, lastfire, lastclear, lastmenu;
         private bool lastfade;
+        private List<Component> loaded = new List<Component>();
 
         public int Stage { get; private set; }
         public bool Quit { get; private set; }
@@ -177,6 +178,7 @@ namespace Host
         private void Frame()
         {
             Engine.Frame();
+            loaded = AllLoaded();
             Observe();
         }
 
@@ -194,9 +196,9 @@ namespace Host
         private bool Moving()
         {
             if (Engine.MovingCoroutineOwners.Any(o => !Ambient(o))) return true;
-            return AllLoaded<UITweener>().Any(t => t.enabled && t.style == UITweener.Style.Once && !Ambient(t))
-                || AllLoaded<Animator>().Any(a => a.IsPlaying && a.isActiveAndEnabled)
-                || AllLoaded<ParticleSystem>().Any(p => p.isPlaying && !p.loop && p.gameObject.activeInHierarchy && !Ambient(p));
+            return Loaded<UITweener>().Any(t => t.enabled && t.style == UITweener.Style.Once && !Ambient(t))
+                || Loaded<Animator>().Any(a => a.IsPlaying && a.isActiveAndEnabled)
+                || Loaded<ParticleSystem>().Any(p => p.isPlaying && !p.loop && p.gameObject.activeInHierarchy && !Ambient(p));
         }
 
         private static bool Ambient(Component c)
@@ -204,15 +206,17 @@ namespace Host
             return Path(c.transform).StartsWith("Stage/BgEffect");
         }
 
-        private static IEnumerable<T> AllLoaded<T>()
+        /// <summary>The components of the loaded scenes as the last frame left them, gathered once a frame.</summary>
+        private IEnumerable<T> Loaded<T>() { return loaded.OfType<T>(); }
+
+        private static List<Component> AllLoaded()
         {
+            var all = new List<Component>();
             for (int i = 0; i < SceneManager.sceneCount; i++)
             {
-                foreach (var root in SceneManager.GetSceneAt(i).GetRootGameObjects())
-                {
-                    foreach (var c in root.GetComponentsInChildren<T>(true)) yield return c;
-                }
+                foreach (var root in SceneManager.GetSceneAt(i).GetRootGameObjects()) all.AddRange(root.GetComponentsInChildren<Component>(true));
             }
+            return all;
         }
 
         /// <summary>What is seen frame by frame: each text line, animations started, tweens that ran.</summary>
@@ -229,7 +233,7 @@ namespace Host
             lastline = window.IsActive ? label : string.Empty;
             if (CameraFade.IsActive && !lastfade) output.WriteLine("screen fade");
             lastfade = CameraFade.IsActive;
-            foreach (var anima in AllLoaded<Animator>())
+            foreach (var anima in Loaded<Animator>())
             {
                 animations.TryGetValue(anima, out var before);
                 if (anima.CurrentState != before && anima.gameObject.activeInHierarchy)
@@ -238,7 +242,7 @@ namespace Host
                 }
                 animations[anima] = anima.CurrentState;
             }
-            foreach (var tween in AllLoaded<UITweener>().Where(t => !Ambient(t) && t.style == UITweener.Style.Once))
+            foreach (var tween in Loaded<UITweener>().Where(t => !Ambient(t) && t.style == UITweener.Style.Once))
             {
                 if (tween.enabled && tween.gameObject.activeInHierarchy && moving.Add(tween))
                 {
