@@ -29,7 +29,6 @@ namespace UnityEngine
     {
         public Color color { get; set; } = Color.white;
         public void SetColor(string name, Color value) { if (name == "_Color") color = value; }
-        public Color GetColor(string name) { return color; }
     }
 
     /// <summary>Sprite art; the host makes blank placeholders of a size.</summary>
@@ -205,8 +204,6 @@ namespace UnityEngine
                 .OrderBy(c => c.transform.position.z)
                 .ToArray();
         }
-
-        public static Collider2D OverlapPoint(Vector2 point) { return OverlapPointAll(point).FirstOrDefault(); }
     }
 
     public sealed class Camera : Behaviour
@@ -216,12 +213,6 @@ namespace UnityEngine
         {
             var p = transform.position;
             return new Vector3(position.x + p.x, position.y + p.y, position.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            var p = transform.position;
-            return new Vector3(position.x - p.x, position.y - p.y, position.z);
         }
     }
 
@@ -264,9 +255,7 @@ namespace UnityEngine
             return prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         }
         public static void SetInt(string key, int value) { prefs[key] = value; }
-        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
         public static void DeleteAll() { prefs.Clear(); }
-        public static void Save() { }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }

@@ -24,7 +24,6 @@ namespace UnityEngine.SceneManagement
         public string name { get { return data?.name; } }
         public int buildIndex { get { return data?.buildIndex ?? -1; } }
         public bool isLoaded { get { return data != null && data.loaded; } }
-        public bool IsValid() { return data != null; }
         public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.roots.ToArray(); }
     }
 
