@@ -16,12 +16,6 @@ public abstract class UITweener : MonoBehaviour
     private bool started = false;
     private float startTime = 0f;
 
-    public float tweenFactor
-    {
-        get { return factor; }
-        set { factor = value < 0f ? 0f : (value > 1f ? 1f : value); }
-    }
-
     public void Play() { Play(true); }
     public void PlayForward() { Play(true); }
     public void PlayReverse() { Play(false); }
@@ -116,44 +110,28 @@ public class TweenAlpha : UITweener
     public float from = 1f;
     public float to = 1f;
 
-    /// <summary>The alpha of the widget on this object, else of its sprite, else of its material.</summary>
-    public float value
-    {
-        get
-        {
-            UIWidget widget = GetComponent<UIWidget>();
-            if (widget != null) return widget.alpha;
-            SpriteRenderer sprite = GetComponent<SpriteRenderer>();
-            if (sprite != null) return sprite.color.a;
-            Renderer renderer = GetComponent<Renderer>();
-            return renderer != null ? renderer.material.color.a : 1f;
-        }
-        set
-        {
-            UIWidget widget = GetComponent<UIWidget>();
-            SpriteRenderer sprite = GetComponent<SpriteRenderer>();
-            Renderer renderer = GetComponent<Renderer>();
-            if (widget != null)
-            {
-                widget.alpha = value;
-            }
-            else if (sprite != null)
-            {
-                Color c = sprite.color;
-                c.a = value;
-                sprite.color = c;
-            }
-            else if (renderer != null)
-            {
-                Color c = renderer.material.color;
-                c.a = value;
-                renderer.material.color = c;
-            }
-        }
-    }
-
+    /// <summary>Sets the alpha of the widget on this object, else of its sprite, else of its material.</summary>
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        value = Mathf.Lerp(from, to, factor);
+        float value = Mathf.Lerp(from, to, factor);
+        UIWidget widget = GetComponent<UIWidget>();
+        SpriteRenderer sprite = GetComponent<SpriteRenderer>();
+        Renderer renderer = GetComponent<Renderer>();
+        if (widget != null)
+        {
+            widget.alpha = value;
+        }
+        else if (sprite != null)
+        {
+            Color c = sprite.color;
+            c.a = value;
+            sprite.color = c;
+        }
+        else if (renderer != null)
+        {
+            Color c = renderer.material.color;
+            c.a = value;
+            renderer.material.color = c;
+        }
     }
 }
