@@ -32,24 +32,34 @@ namespace EscapeSystem
 
         public bool IsColl
         {
-            get { return GetComponent<Collider2D>() != null && GetComponent<Collider2D>().enabled; }
+            get
+            {
+                var coll = GetComponent<Collider2D>();
+                return coll != null && coll.enabled;
+            }
             set
             {
-                if (GetComponent<Collider2D>() != null)
+                var coll = GetComponent<Collider2D>();
+                if (coll != null)
                 {
-                    GetComponent<Collider2D>().enabled = value;
+                    coll.enabled = value;
                 }
             }
         }
 
         public bool IsRender
         {
-            get { return GetComponent<Renderer>() != null && GetComponent<Renderer>().enabled; }
+            get
+            {
+                var render = GetComponent<Renderer>();
+                return render != null && render.enabled;
+            }
             set
             {
-                if (GetComponent<Renderer>() != null)
+                var render = GetComponent<Renderer>();
+                if (render != null)
                 {
-                    GetComponent<Renderer>().enabled = value;
+                    render.enabled = value;
                 }
             }
         }
