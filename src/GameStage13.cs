@@ -233,7 +233,7 @@ public class GameStage13 : BaseGameManager
 		GetItem.ItemGet("item_13_card_02", "黃のカード(アイテム)", true);
 		GetItem.ItemGet("item_13_card_03", "青のカード(アイテム)", true);
 		GetUpScreen.Show(false, "カード(アイテム)");
-		// Once the cards are taken the chest close-up is removed, so it cannot be opened again.
+		// Once the cards are taken the chest close-up is taken out of the open ones, so closing returns past it.
 		GetUpScreen.RemoveUpObj("St13_宝箱");
 	}
 

@@ -33,6 +33,8 @@ namespace Tests
             Assert.Contains("[ad] banner shown: 上段バナー\n[ad] banner shown: 下段バナー\n[ad] rectangle hidden: レクタングル", run);
             Assert.Equal(2, run.Split('\n').Count(l => l == "text: 青く光る宝石だ。どこかにはめられそうだ。"));
             Assert.False(player.Manager.GetUIManager.GetTextWindow.IsActive);
+            // The menu opened over the close-up; closing it frees the background.
+            Assert.EndsWith("text: 竜の壁画だ。片方の眼がくぼんだままになっている。\nsound: Item_Up_Open\nclose-up: 壁画\n", Run(player, output, "close", "right", "right", "tap 壁画"));
         }
 
         [Fact]

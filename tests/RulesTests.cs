@@ -116,9 +116,16 @@ namespace Tests
             Assert.False(up.IsUp);
             Assert.Equal(new[] { "show 壁画", "show ジェム", "close ジェム", "close ジェム", "close 壁画" }, log);
 
-            up.RemoveUpObj("壁画");
             up.Show("壁画");
+            up.Show("ジェム(アイテム)");
+            up.RemoveUpObj("壁画");
+            up.Close();
             Assert.False(up.IsUp);
+            up.Show("壁画");
+            up.Show("ジェム(アイテム)");
+            up.RemoveUpObj("ジェム(アイテム)");
+            Assert.Equal("壁画", up.GetUpName);
+            Assert.True(up.GetUpObj("壁画").gameObject.activeSelf);
         }
 
         [Fact]

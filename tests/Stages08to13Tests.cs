@@ -48,6 +48,10 @@ namespace Tests
             Assert.Contains("text: ここで吹いても何も起こらない。別の場所で吹いてみよう。", elsewhere);
             Assert.EndsWith("items: 本(アイテム) 笛(アイテム)\n", elsewhere.Replace("\r", ""));
             Assert.DoesNotContain("鳥 宝石を運ぶ", elsewhere);
+
+            var again = Play.Stage(8, Upto(8, 21, "item 笛(アイテム)", "send", "tap 笛", "send", "tap 01", "tap 03", "tap 04", "tap 05", "tap 02",
+                "send", "left", "item 笛(アイテム)", "item 笛(アイテム)", "send", "tap 笛", "send", "tap 01", "tap 03", "tap 04", "tap 05", "tap 02"));
+            Assert.Contains("animation: 鳥 宝石を運ぶ", again);
         }
 
         [Fact]

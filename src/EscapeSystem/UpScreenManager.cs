@@ -19,7 +19,6 @@ namespace EscapeSystem
 
         private BaseGameManager manager = null;
         private readonly List<UpObj> openups = new List<UpObj>();
-        private readonly List<string> removeups = new List<string>();
 
         /// <summary>
         /// アップ画面を開いているか
@@ -95,7 +94,7 @@ namespace EscapeSystem
         private bool Open(string uptag, bool isse, bool isselect)
         {
             var up = GetUpObj(uptag);
-            if (up == null || removeups.Contains(uptag))
+            if (up == null)
             {
                 return false;
             }
@@ -111,6 +110,7 @@ namespace EscapeSystem
             {
                 openups.Last().gameObject.SetActive(false);
             }
+            manager.GetBgObj.IsColl = true;
             openups.Remove(up);
             openups.Add(up);
             up.gameObject.SetActive(true);
@@ -128,13 +128,25 @@ namespace EscapeSystem
                 return;
             }
             var up = openups.Last();
+            Remove(up);
+            up.CloseEvent();
+        }
+
+        /// <summary>
+        /// 開いているアップから外し、上のアップを表示する。最後のアップならば背景はアップの当たり判定を引き継ぐ
+        /// </summary>
+        private void Remove(UpObj up)
+        {
             openups.Remove(up);
             up.gameObject.SetActive(false);
             if (IsUp)
             {
                 openups.Last().gameObject.SetActive(true);
             }
-            up.CloseEvent();
+            else
+            {
+                manager.GetBgObj.IsColl = blocker.enabled;
+            }
             manager.GetUIManager.ToolBar.BottombarActiveSwitch();
         }
 
@@ -152,11 +164,14 @@ namespace EscapeSystem
         }
 
         /// <summary>
-        /// 使い終わったアップを開けなくする
+        /// 使い終わったアップを開いているアップから外す。閉じるとその下に戻る
         /// </summary>
         public void RemoveUpObj(params string[] uptags)
         {
-            removeups.AddRange(uptags);
+            foreach (var up in openups.Where(up => uptags.Contains(up.name)).ToList())
+            {
+                Remove(up);
+            }
         }
 
         public UpObj GetUpObj(string uptag)
