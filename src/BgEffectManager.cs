@@ -79,9 +79,8 @@ public class BgEffectManager : MonoBehaviour {
         }
         // Each scene ID raises the background cloud by 0.02 units, so scene 10 puts it at y = 0.2.
         bgcloud.localPosition = Vector3.up * SceneMerge.GetActiveSceneID() * 0.02f;
-        // ranges[0] is the lower-left corner. The width is twice ranges[1].x, which is only the
-        // true span when ranges[0].x equals -ranges[1].x, e.g. -5 and 5 give width 10.
-        createrange = new Rect(ranges[0].localPosition, new Vector2(ranges[1].localPosition.x * 2f, ranges[1].localPosition.y - ranges[0].localPosition.y));
+        // ranges[0] is the lower-left corner and ranges[1] the upper-right one.
+        createrange = new Rect(ranges[0].localPosition, new Vector2(ranges[1].localPosition.x - ranges[0].localPosition.x, ranges[1].localPosition.y - ranges[0].localPosition.y));
         // Groups are collected from the manager's hierarchy, including inactive children; the
         // parameterless Init searches this object instead.
         List<BgEffectGroup> temps = manager.transform.GetAllChildren<BgEffectGroup>(true);
@@ -100,7 +99,7 @@ public class BgEffectManager : MonoBehaviour {
     public IEnumerator Init()
     {
         GetCacheTransform = base.transform;
-        createrange = new Rect(ranges[0].localPosition, new Vector2(ranges[1].localPosition.x * 2f, ranges[1].localPosition.y - ranges[0].localPosition.y));
+        createrange = new Rect(ranges[0].localPosition, new Vector2(ranges[1].localPosition.x - ranges[0].localPosition.x, ranges[1].localPosition.y - ranges[0].localPosition.y));
         List<BgEffectGroup> temps = transform.GetAllChildren<BgEffectGroup>(true);
         temps.ForEach(temp => groups.Add(temp));
 
@@ -118,9 +117,7 @@ public class BgEffectManager : MonoBehaviour {
             int createcount = islandcount.GetRandom();
             for (int j = 0; j < createcount; j++)
             {
-                // The exclusive upper bound of Random.Range means the last prefab in the list is
-                // never picked; a list of one gives index 0.
-                index = UnityEngine.Random.Range(0, islands.Count - 1);
+                index = UnityEngine.Random.Range(0, islands.Count);
                 TweenPosition newisland = islands[index].PrefabMake().GetComponent<TweenPosition>();
                 SpriteRenderer spriterender = newisland.GetComponent<SpriteRenderer>();
                 Transform newtrans = newisland.cachedTransform;
@@ -158,7 +155,7 @@ public class BgEffectManager : MonoBehaviour {
             int createcount = cloudcount.GetRandom();
             for (int j = 0; j < createcount; j++)
             {
-                index = UnityEngine.Random.Range(0, clouds.Count - 1);
+                index = UnityEngine.Random.Range(0, clouds.Count);
                 EffectCloud newcloud = UnityEngine.Object.Instantiate(clouds[index].gameObject).GetComponent<EffectCloud>();
                 newcloud.Init(groups[i].CacheTransform, createrange, CloudTweenFinish);
                 newcloud.GetRenderer.sortingOrder = sortingorder;
@@ -170,12 +167,11 @@ public class BgEffectManager : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Called when a cloud's tween ends; gives it a new random sprite, again never the last one in
-    /// the list.
+    /// Called when a cloud's tween ends; gives it a new random sprite from the list.
     /// </summary>
     void CloudTweenFinish(EffectCloud effectcloud)
     {
-        int index = UnityEngine.Random.Range(0, clouds.Count - 1);
+        int index = UnityEngine.Random.Range(0, clouds.Count);
         effectcloud.GetSprite = clouds[index].sprite;
     }
 }

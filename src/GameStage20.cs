@@ -134,8 +134,8 @@ public class GameStage20 : BaseGameManager
     }
     public void OnSynthesisMemo()
     {
-        // One half must be the selected item; otherwise nothing happens.
-        if (!Session.GetBoolean("メモ左(アイテム)") && !Session.GetBoolean("メモ右(アイテム)")) { return; }
+        // Both halves must be held; otherwise nothing happens.
+        if (!GetItem.ItemTags.Contains("メモ左(アイテム)") || !GetItem.ItemTags.Contains("メモ右(アイテム)")) { return; }
         GetItem.ItemUsed("メモ左(アイテム)", "メモ右(アイテム)");
         GetItem.ItemGet("item_20_memo_03", "メモ(アイテム)");
         GetUpScreen.Show("メモ(アイテム)");

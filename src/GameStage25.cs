@@ -146,6 +146,7 @@ public class GameStage25 : BaseGameManager
         yield return TextWindowShow("ステージ25", "開始イベント");
         yield return null;
         EventLock(UI.ToolBarType.All, false);
+        isinit = true;
     }
 
     /// <summary>ゴールの扉を開ける</summary>

@@ -248,21 +248,26 @@ namespace Tests
     public class BgEffectManagerTests
     {
         [Fact]
-        public void InitWithoutAManagerFillsEachGroupInsideTheRange()
+        public void InitWithoutAManagerFillsEachGroupInsideTheRangeFromEveryPrefab()
         {
             Devices.Load();
             var effect = Devices.Get<BgEffectManager>("BgEffect");
             effect.StartCoroutine(effect.Init());
-            Devices.Wait(0.2f);
-            var range = new Rect(-5, -2, 10, 4);
-            foreach (var group in new[] { "BgEffect/Group1", "BgEffect/Group2" })
+            Devices.Wait(1f);
+            var spawned = new[] { "BgEffect/Group1", "BgEffect/Group2" }.SelectMany(group =>
             {
-                var spawned = Devices.Obj(group).GetComponentsInChildren<TweenPosition>();
-                var islands = spawned.Where(t => t.GetComponent<EffectCloud>() == null).ToList();
-                Assert.Equal(2, islands.Count);
-                Assert.Single(spawned, t => t.GetComponent<EffectCloud>() != null);
-                Assert.All(spawned, t => Assert.True(range.Contains(t.transform.localPosition)));
-                Assert.Equal(new[] { -28, -26 }, islands.Select(t => t.GetComponent<SpriteRenderer>().sortingOrder));
+                var children = Devices.Obj(group).GetComponentsInChildren<SpriteRenderer>();
+                var islands = children.Where(r => r.GetComponent<EffectCloud>() == null);
+                Assert.Equal(Enumerable.Range(0, 8).Select(i => -28 + 2 * i), islands.Select(r => r.sortingOrder));
+                Assert.Equal(8, children.Count(r => r.GetComponent<EffectCloud>() != null));
+                return children;
+            }).ToList();
+            Assert.Equal(new[] { "cloud", "cloud2", "island", "island2" }, spawned.Select(r => r.sprite.name).Distinct().OrderBy(n => n));
+            for (int i = 0; i < 40; i++)
+            {
+                Devices.Wait(1f);
+                Assert.All(spawned, r => Assert.InRange(r.transform.localPosition.x, -4f, 8f));
+                Assert.All(spawned, r => Assert.InRange(r.transform.localPosition.y, -2f, 2f));
             }
         }
     }

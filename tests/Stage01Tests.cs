@@ -25,6 +25,12 @@ namespace Tests
         }
 
         [Fact]
+        public void NoStoneDeviceStandsAtTheSkyGate()
+        {
+            Assert.Contains("nothing named 入力装置 in view", Play.Stage(1, "tap 入力装置"));
+        }
+
+        [Fact]
         public void DoorStaysShutBeforeTheClear()
         {
             var output = Play.Stage(1, "tap 脱出ドア");

@@ -160,6 +160,20 @@ namespace Tests
         }
 
         [Fact]
+        public void Stage20MemoHalfAloneDoesNotJoin()
+        {
+            var output = Play.Stage(20, "right", "right", "right", "right", "tap 池", "send", "tap メモ", "send", "tap 切れ端");
+            Assert.Contains("close-up: メモ左(アイテム)", output);
+            Assert.DoesNotContain("メモ(アイテム)", output);
+        }
+
+        [Fact]
+        public void Stage25FogWithoutTheBookIsTooThick()
+        {
+            Assert.EndsWith("background: 街道\ntext: 霧が濃くて、よく見えない。\n", Last(Play.Stage(25, "send", "send", "left", "left", "tap 霧")));
+        }
+
+        [Fact]
         public void Stage21WindowWithoutTheFilmShowsNoFilm()
         {
             var output = Play.Stage(21, "left", "tap 窓", "send", "tap 本体", "drag フィルム 1 0");
