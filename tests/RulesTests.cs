@@ -152,6 +152,28 @@ namespace Tests
             Assert.False(window.IsActive);
         }
 
+        [Fact]
+        public void TextWindowShowsTheSpeakerOfALine()
+        {
+            Start();
+            var window = Manager.GetUIManager.GetTextWindow;
+            var plate = window.GetComponentInChildren<UI.UITextWindowNamePlate>(true);
+            var image = window.transform.Find("Body/Chara/Left/Image").GetComponent<UI2DSprite>();
+            var face = image.transform.Find("Face").GetComponent<UI2DSprite>();
+
+            Manager.TextWindowShow("ステージ6", "開始イベント");
+            Frames(3);
+            Assert.True(plate.IsActive);
+            Assert.Equal("主人公", plate.Label);
+            Assert.True(image.gameObject.activeSelf && face.gameObject.activeInHierarchy);
+            Assert.Equal("主人公", image.sprite2D.name);
+            Assert.Equal("通常", face.sprite2D.name);
+
+            player.Run("send");
+            Assert.False(plate.IsActive);
+            Assert.False(image.gameObject.activeSelf || face.gameObject.activeInHierarchy);
+        }
+
         private static GameObject Pads()
         {
             Engine.Reset();

@@ -7,6 +7,7 @@ namespace EscapeSystem
 {
     /// <summary>
     /// テキストウィンドウのデータ。Resources/TextData/レベル名 の「呼び出しタグ[TAB]本文」の行を読む。
+    /// 本文の後ろに[TAB]名前[TAB]キャラタグ[TAB]ポイント[TAB]表情タグの列を続けてもよい（どの列も空や省略でよい）。
     /// 同じタグが続く行が一つのTextDataの各行になる
     /// </summary>
     public class TextDataAsset : MonoBehaviour
@@ -88,12 +89,13 @@ namespace EscapeSystem
             textdata.dataobjs = new List<DataObj>();
             foreach (string text in texts)
             {
+                string[] columns = (text + "\t\t\t\t").Split('\t');
                 DataObj dataobj = new DataObj();
-                dataobj.text = text;
-                dataobj.charatag = string.Empty;
-                dataobj.charaname = string.Empty;
-                dataobj.point = string.Empty;
-                dataobj.facetag = string.Empty;
+                dataobj.text = columns[0];
+                dataobj.charaname = columns[1];
+                dataobj.charatag = columns[2];
+                dataobj.point = columns[3];
+                dataobj.facetag = columns[4];
                 dataobj.sendspeed = sendspeed;
                 textdata.dataobjs.Add(dataobj);
             }
