@@ -31,7 +31,8 @@ namespace Host
         public int Stage { get; private set; }
         public bool Quit { get; private set; }
 
-        /// <param name="lists">scene lists built after the stage's own (a variant of its objects)</param>
+        /// <param name="lists">scene lists built after the stage's own (a variant of its objects), and
+        /// KEY=VALUE player settings stored before the stage loads</param>
         public Player(int stage, TextWriter output, params string[] lists)
         {
             Stage = stage;
@@ -42,6 +43,11 @@ namespace Host
             string id = stage.ToString("00");
             Engine.Reset();
             AudioController.Played.Clear();
+            foreach (var setting in lists.Where(l => l.Contains('=')).Select(l => l.Split(new[] { '=' }, 2)))
+            {
+                PlayerPrefs.SetString(setting[0], setting[1]);
+            }
+            lists = lists.Where(l => !l.Contains('=')).ToArray();
             SceneManager.AddToBuild("Stage" + id, stage, () => new SceneList(id).Build(new[] { "Stage", "Stage" + id }.Concat(lists).ToArray()));
             SceneManager.AddToBuild("UI", 100, () => new SceneList(id).Build("UI"));
             SceneManager.LoadScene("Stage" + id);

@@ -61,23 +61,21 @@ namespace Tests
         [Fact]
         public void DoorWithClearAnimaFadesBeforeTheStageClear()
         {
-            // The settings are saved when the stage loads (a new Player starts from none).
-            System.Action<Scene, LoadSceneMode> settings = (scene, mode) =>
-            {
-                PlayerPrefs.SetString("clearanima", "on");
-                PlayerPrefs.SetString("fadetime", "1,1.5");
-            };
-            SceneManager.sceneLoaded += settings;
+            var output = new StringWriter();
+            var console = System.Console.Out;
+            System.Console.SetOut(output);
+            System.Console.SetIn(new StringReader(string.Join("\n", Play.File(1))));
             try
             {
-                string run = Play.Stage(1, Play.File(1)).Replace("\r", "");
-                Assert.Contains("animation: 脱出ドア ドア開く\nscreen fade\nbackground: ステージクリア", run);
-                Assert.EndsWith("STAGE CLEAR\n", run);
+                Assert.Equal(0, Program.Main(new[] { "1", "clearanima=on", "fadetime=1,1.5" }));
             }
             finally
             {
-                SceneManager.sceneLoaded -= settings;
+                System.Console.SetOut(console);
             }
+            string run = output.ToString().Replace("\r", "");
+            Assert.Contains("animation: 脱出ドア ドア開く\nscreen fade\nbackground: ステージクリア", run);
+            Assert.EndsWith("STAGE CLEAR\n", run);
         }
 
         [Fact]
