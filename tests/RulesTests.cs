@@ -174,13 +174,12 @@ namespace Tests
             Assert.False(image.gameObject.activeSelf || face.gameObject.activeInHierarchy);
         }
 
-        private static GameObject Pads()
+        private static void Pads()
         {
             Engine.Reset();
             SceneManager.AddToBuild("Pads", 1, () => new SceneList("01").Build("Pads"));
             SceneManager.LoadScene("Pads");
             Engine.Frame();
-            return null;
         }
 
         private static T Pad<T>(string name) where T : Component

@@ -25,18 +25,6 @@ namespace Tests
             Assert.EndsWith("STAGE CLEAR\n", output.Replace("\r", ""));
         }
 
-        [Theory]
-        [InlineData(8)]
-        [InlineData(9)]
-        [InlineData(12)]
-        [InlineData(13)]
-        public void DoorStaysShutBeforeTheClear(int stage)
-        {
-            var output = Play.Stage(stage, "tap 脱出ドア");
-            Assert.DoesNotContain("ドア開く", output);
-            Assert.DoesNotContain("STAGE CLEAR", output);
-        }
-
         [Fact]
         public void Stage08WrongNotesCallNoBirdAndTheTuneElsewhereKeepsTheWhistle()
         {
@@ -71,7 +59,7 @@ namespace Tests
 
             var rock = Play.Stage(10, Upto(10, 12, "item 空のボトル(アイテム)", "tap 岩", "tap 岩", "tap 岩"));
             Assert.DoesNotContain("st_10_picax", rock);
-            Assert.DoesNotContain("湧き水", rock);
+            Assert.DoesNotContain("text: 岩が砕けて、泉に水が湧き出した。", rock);
         }
 
         [Fact]

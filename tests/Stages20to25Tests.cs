@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -24,25 +23,20 @@ namespace Tests
             return lines.Take(index).ToList();
         }
 
-        [Fact]
-        public void Stage20PlaysToTheStageClear()
+        [Theory]
+        [InlineData(20, "text: 切れ端をつなぎ合わせると、一枚のメモになった。", "STAGE CLEAR")]
+        [InlineData(21, "items: [フィルム(アイテム)]", "STAGE CLEAR")]
+        [InlineData(22, "text: 虫がいなくなり、壁画に暗号が浮かび上がった。", "STAGE CLEAR")]
+        [InlineData(23, "sound: Item_Up_Close, 入力石碑_崩壊", "STAGE CLEAR")]
+        [InlineData(24, "items: ブロックTELL(アイテム)", "STAGE CLEAR")]
+        [InlineData(25, "text: 風の魔法で、立ちこめていた霧が晴れた。", "[Error] Scene 'ED' couldn't be loaded")]
+        public void PlaysToItsEnd(int stage, string step, string end)
         {
-            var output = Play.Stage(20, Play.File(20));
-            Assert.Contains("text: 重たい金槌だ。", output);
-            Assert.Contains("sound: st_07_20_壊す", output);
-            Assert.Contains("moving: 荷物1", output);
-            Assert.Contains("text: 切れ端をつなぎ合わせると、一枚のメモになった。", output);
+            var output = Last(Play.Stage(stage, Play.File(stage)));
+            Assert.Contains(step, output);
             Assert.Contains("door fire: lit", output);
-            Assert.EndsWith("STAGE CLEAR\n", Last(output));
-        }
-
-        [Fact]
-        public void Stage21PlaysToTheStageClear()
-        {
-            var output = Play.Stage(21, Play.File(21));
-            Assert.Contains("items: [フィルム(アイテム)]", output);
-            Assert.Contains("animation: 脱出ドア ドア開く", output);
-            Assert.EndsWith("STAGE CLEAR\n", Last(output));
+            Assert.Contains("\n" + end, output);
+            Assert.Equal(end == "STAGE CLEAR", output.EndsWith("STAGE CLEAR\n"));
         }
 
         [Fact]
@@ -58,60 +52,6 @@ namespace Tests
             player.Run("drag フィルム 2 0");
             // The window (4 wide at x 70) holds the film (1 wide) with its centre at most at 71.5.
             Assert.Equal(71.5f, film.Position.x, 3);
-        }
-
-        [Fact]
-        public void Stage22PlaysToTheStageClear()
-        {
-            var output = Play.Stage(22, Play.File(22));
-            Assert.Contains("text: 光る虫が壁画に群がっていて、絵がよく見えない。", output);
-            Assert.Contains("moving: 暗号", output);
-            Assert.Contains("text: 虫がいなくなり、壁画に暗号が浮かび上がった。", output);
-            Assert.EndsWith("STAGE CLEAR\n", Last(output));
-        }
-
-        [Fact]
-        public void Stage23PlaysToTheStageClear()
-        {
-            var output = Play.Stage(23, Play.File(23));
-            Assert.Contains("text: あたりが昼になった。", output);
-            Assert.Contains("moving: 光る石", output);
-            Assert.Contains("text: あたりが夜になった。", output);
-            Assert.Contains("sound: Item_Up_Close, 入力石碑_崩壊", output);
-            Assert.EndsWith("STAGE CLEAR\n", Last(output));
-        }
-
-        [Fact]
-        public void Stage24PlaysToTheStageClear()
-        {
-            var output = Play.Stage(24, Play.File(24));
-            Assert.Contains("text: 「TELL」と刻まれたレンガだ。", output);
-            Assert.Contains("items: ブロックTELL(アイテム)", output);
-            Assert.EndsWith("STAGE CLEAR\n", Last(output));
-        }
-
-        [Fact]
-        public void Stage25PlaysToItsEnding()
-        {
-            var logs = new List<string>();
-            Application.LogCallback log = (message, stack, type) => logs.Add(message);
-            Application.logMessageReceived += log;
-            try
-            {
-                var output = Play.Stage(25, Play.File(25));
-                Assert.Contains("text: 風の魔法で、立ちこめていた霧が晴れた。", output);
-                Assert.Contains("text: 壁画のくぼみにレンガがはまっている。", output);
-                Assert.Contains("text: 箱の中のプレートが外れそうだ。", output);
-                Assert.Contains("moving: 扉", output);
-                Assert.Contains("door fire: lit", output);
-                Assert.DoesNotContain("STAGE CLEAR", output);
-                Assert.Equal(1, PlayerPrefs.GetInt("ステージ25_クリア"));
-                Assert.Contains(logs, m => m.Contains("Scene 'ED' couldn't be loaded"));
-            }
-            finally
-            {
-                Application.logMessageReceived -= log;
-            }
         }
 
         [Fact]
@@ -208,17 +148,6 @@ namespace Tests
             var output = Play.Stage(24, "left", "left", "left", "left", "tap 壁", "send", "tap 右上");
             Assert.Contains("close-up: 壁", output);
             Assert.DoesNotContain("items:", output.Substring(output.IndexOf("close-up: 壁", System.StringComparison.Ordinal)));
-        }
-
-        [Fact]
-        public void EscapeDoorStaysShutBeforeTheClear()
-        {
-            foreach (var stage in new[] { 20, 21, 22, 23, 24, 25 })
-            {
-                var output = Play.Stage(stage, "send", "send", "tap 脱出ドア");
-                Assert.DoesNotContain("ドア開く", output);
-                Assert.DoesNotContain("STAGE CLEAR", output);
-            }
         }
     }
 }

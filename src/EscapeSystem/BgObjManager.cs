@@ -66,7 +66,7 @@ namespace EscapeSystem
         }
 
         /// <summary>
-        /// 最初のオブジェクトを表示させる
+        /// 背景のタップを受け付けるようにして、1フレーム待つ
         /// </summary>
         public IEnumerator Init()
         {

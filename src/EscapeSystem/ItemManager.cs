@@ -163,7 +163,7 @@ namespace EscapeSystem
         {
             for (int i = 0; i < frames.Count; i++)
             {
-                frames[i].sprite2D = i < items.Count ? Sprite.Create(items[i].itemtex, 64, 64) : null;
+                frames[i].sprite2D = i < items.Count ? Resources.Load<Sprite>(items[i].itemtex) : null;
             }
         }
     }

@@ -2,15 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIWidgetContainer : MonoBehaviour
-{
-}
-
-public class UIButtonColor : UIWidgetContainer
-{
-}
-
-public class UIButton : UIButtonColor
+public class UIButton : MonoBehaviour
 {
     public List<EventDelegate> onClick = new List<EventDelegate>();
     private bool isOn = true;
@@ -91,14 +83,6 @@ public class UICenterOnChild : MonoBehaviour
     public void Recenter() { }
 }
 
-public class UIProgressBar : UIWidgetContainer
-{
-}
-
-public class UISlider : UIProgressBar
-{
-}
-
-public class UIScrollBar : UISlider
+public class UIScrollBar : MonoBehaviour
 {
 }

@@ -11,7 +11,6 @@ public class UIWidget : UIRect
 {
     public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
-    public Pivot pivot = Pivot.Center;
     public float alpha { get; set; } = 1f;
     public int width { get; set; } = 100;
     public int height { get; set; } = 100;

@@ -49,9 +49,14 @@ namespace UnityEngine
 
     public static class Resources
     {
-        /// <summary>Reads Resources/PATH.txt beside the program as a TextAsset.</summary>
+        /// <summary>Reads Resources/PATH.txt beside the program as a TextAsset; a Sprite is a blank
+        /// placeholder of that name, as there is no art here.</summary>
         public static T Load<T>(string path) where T : Object
         {
+            if (typeof(T) == typeof(Sprite))
+            {
+                return Sprite.Create(Path.GetFileName(path), 1, 1) as T;
+            }
             var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
             if (typeof(T) == typeof(TextAsset) && File.Exists(file))
             {
@@ -111,7 +116,6 @@ namespace UnityEngine
 
         private readonly List<State> states = new List<State>();
         private readonly List<Tuple<string, bool, string>> transitions = new List<Tuple<string, bool, string>>();
-        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private State current;
         private float statetime;
         private int fired;
@@ -154,12 +158,9 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value)
         {
-            bools[name] = value;
             var t = transitions.FirstOrDefault(x => x.Item1 == name && x.Item2 == value);
             if (t != null && CurrentState != t.Item3) Play(t.Item3);
         }
-
-        public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
 
         internal override void OnActivated() { if (entryState != null) Play(entryState); }
 
@@ -250,10 +251,6 @@ namespace UnityEngine
             return prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         }
         public static void SetString(string key, string value) { prefs[key] = value; }
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        }
         public static void SetInt(string key, int value) { prefs[key] = value; }
         public static void DeleteAll() { prefs.Clear(); }
     }
@@ -262,9 +259,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-
         /// <summary>Opening a link is reported, as there is no browser or mailer here.</summary>
         public static void OpenURL(string url) { Console.WriteLine("[url] " + url); }
 
@@ -272,7 +266,6 @@ namespace UnityEngine
         {
             Console.WriteLine(type == LogType.Log ? message : "[" + type + "] " + message);
             if (type == LogType.Exception) Console.WriteLine(stack);
-            logMessageReceived?.Invoke(message, stack, type);
         }
     }
 

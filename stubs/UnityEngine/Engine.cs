@@ -218,7 +218,7 @@ namespace UnityEngine
                         else
                         {
                             if (mb.awoken && mb.enabled) Invoke(mb, "OnDisable", null, out _);
-                            StopCoroutine(mb, null, null);
+                            StopCoroutine(mb, null);
                         }
                     }
                     else if (now) c.OnActivated();
@@ -279,12 +279,12 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine, Coroutine coroutine)
+        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             foreach (var c in coroutines.ToList())
             {
                 if (c.owner != owner) continue;
-                if ((routine == null && coroutine == null) || c.root == routine || c == coroutine) Finish(c, false);
+                if (routine == null || c.root == routine) Finish(c, false);
             }
         }
 

@@ -89,7 +89,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
@@ -139,8 +138,7 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine, null); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, null, routine); }
+        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
     }
 
     public sealed class GameObject : Object
@@ -148,11 +146,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal SceneData scenedata;
         private bool activeself = true;
-
-        public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -183,7 +176,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public Scene scene { get { return new Scene(transform.root.gameObject.scenedata); } }
 
         public void SetActive(bool value)
         {
@@ -209,7 +201,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb && mb.awoken)
             {
                 if (mb.enabled && activeInHierarchy) Engine.Message(mb, "OnDisable");
-                Engine.StopCoroutine(mb, null, null);
+                Engine.StopCoroutine(mb, null);
                 Engine.Message(mb, "OnDestroy");
             }
             components.Remove(c);
@@ -269,7 +261,7 @@ namespace UnityEngine
 
         internal static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(source.name, false) { activeself = source.activeself, tag = source.tag, layer = source.layer };
+            var copy = new GameObject(source.name, false) { activeself = source.activeself };
             map[source] = copy;
             copy.scenedata = Engine.SceneForNewObjects();
             foreach (var c in source.components)

@@ -21,7 +21,6 @@ namespace UnityEngine.SceneManagement
     {
         internal SceneData data;
         internal Scene(SceneData data) { this.data = data; }
-        public string name { get { return data?.name; } }
         public int buildIndex { get { return data?.buildIndex ?? -1; } }
         public bool isLoaded { get { return data != null && data.loaded; } }
         public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.roots.ToArray(); }
@@ -34,8 +33,6 @@ namespace UnityEngine.SceneManagement
         private static readonly List<Tuple<string, LoadSceneMode, AsyncOperation>> pending = new List<Tuple<string, LoadSceneMode, AsyncOperation>>();
         private static SceneData untitled;
         internal static SceneData loadingscene;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         /// <summary>Adds a scene to the build: its name, build index and the code that creates its objects.</summary>
         public static void AddToBuild(string name, int buildIndex, Action create)
@@ -98,7 +95,6 @@ namespace UnityEngine.SceneManagement
                     Engine.EndLoading();
                 }
                 p.Item3.isDone = true;
-                sceneLoaded?.Invoke(new Scene(data), p.Item2);
             }
         }
 
