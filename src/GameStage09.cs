@@ -177,7 +177,7 @@ public class GameStage09: BaseGameManager
     /// </summary>
     public void OnCombinationBowArrow()
     {
-        if (!Session.GetBoolean("弓(アイテム)", false) && !Session.GetBoolean("矢(アイテム)", false))
+        if (!GetItem.ItemTags.Contains("弓(アイテム)") || !GetItem.ItemTags.Contains("矢(アイテム)"))
             return;
 
 

@@ -226,7 +226,7 @@ public class GameStage11 : BaseGameManager
     /// </summary>
     public void OnCombinationSnippet()
     {
-        if (!Session.GetBoolean("切れ端左(アイテム)", false) && !Session.GetBoolean("切れ端右(アイテム)", false))
+        if (!GetItem.ItemTags.Contains("切れ端左(アイテム)") || !GetItem.ItemTags.Contains("切れ端右(アイテム)"))
             return;
 
 

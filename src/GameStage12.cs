@@ -152,7 +152,7 @@ public class GameStage12 : BaseGameManager
     /// </summary>
     public void OnJuteBag()
     {
-        if (!Session.GetBoolean("岩(アイテム)",false)&&!Session.GetBoolean("麻袋(アイテム)",false))
+        if (!GetItem.ItemTags.Contains("岩(アイテム)")||!GetItem.ItemTags.Contains("麻袋(アイテム)"))
             return;
 
 

@@ -86,6 +86,9 @@ namespace Tests
             tenkey.OnEnterKey();
             Assert.Equal("一二", Devices.Get<UILabel>("Tenkey2D/Label").text);
             Assert.Equal(new[] { 1, 2 }, sent);
+            tenkey.PushedKeyClear();
+            Tap(tenkey, "Tenkey2D", "3");
+            Assert.Equal("三", Devices.Get<UILabel>("Tenkey2D/Label").text);
         }
 
         [Fact]
@@ -99,6 +102,9 @@ namespace Tests
             Assert.Equal(new[] { "two", "one" }, slots.Select(s => s.sprite2D.name));
             tenkey.OnClearKey();
             Assert.Equal(new[] { "one", "blank" }, slots.Select(s => s.sprite2D.name));
+            tenkey.PushedKeyClear();
+            Tap(tenkey, "Tenkey2DtoSprite", "2");
+            Assert.Equal(new[] { "two", "blank" }, slots.Select(s => s.sprite2D.name));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using ActTransmission;
@@ -76,6 +77,20 @@ namespace Tests
             string run = output.ToString().Replace("\r", "");
             Assert.Contains("animation: 脱出ドア ドア開く\nscreen fade\nbackground: ステージクリア", run);
             Assert.EndsWith("STAGE CLEAR\n", run);
+
+            // A device whose locale writes a comma for the decimal point reads the same setting.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                output = new StringWriter();
+                run = Run(new Player(1, output, "clearanima=on", "fadetime=0.5,1.5"), output, Play.File(1));
+                Assert.Contains("animation: 脱出ドア ドア開く\nscreen fade\nbackground: ステージクリア", run);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

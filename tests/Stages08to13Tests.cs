@@ -42,6 +42,17 @@ namespace Tests
             Assert.Contains("animation: 鳥 宝石を運ぶ", again);
         }
 
+        [Theory]
+        [InlineData(9, "弓(アイテム)", "弓矢(アイテム)", "right", "right", "right", "tap 壁", "send", "tap 弓", "send", "tap 弓")]
+        [InlineData(11, "切れ端右(アイテム)", "切れ端(アイテム)", "send", "send", "right", "tap 切れ端", "send", "tap 切れ端")]
+        [InlineData(12, "麻袋(アイテム)", "岩入り麻袋(アイテム)", "right", "tap 草", "send", "tap 麻袋", "send", "tap 麻袋")]
+        public void OneHalfAloneDoesNotCombine(int stage, string half, string combined, params string[] commands)
+        {
+            var output = Play.Stage(stage, commands);
+            Assert.Contains("close-up: " + half, output);
+            Assert.DoesNotContain(combined, output);
+        }
+
         [Fact]
         public void Stage09UnlitArrowBouncesOffTheIce()
         {

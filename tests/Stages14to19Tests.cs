@@ -1,4 +1,8 @@
+using System.IO;
 using System.Linq;
+using EscapeSystem;
+using EscapeSystem.ObjReference;
+using Host;
 using Xunit;
 
 namespace Tests
@@ -104,6 +108,24 @@ namespace Tests
             Assert.Contains("text: 原石が高く浮かんでいて、手が届かない。", Play.Stage(16, "left", "left", "left", "left", "tap ジェム鉱石"));
             var output = Play.Stage(16, Until(16, "item 赤の魔術書(アイテム)", "item 黃の魔術書(アイテム)", "tap 通常"));
             Assert.EndsWith("text: このままでは雷の魔法は効かないようだ。\n", output.Replace("\r", ""));
+        }
+
+        [Fact]
+        public void Stage16And17LidsShutWhenTheCloseUpCloses()
+        {
+            var chest = new Player(16, new StringWriter());
+            var tbox = chest.Manager.GetComponent<ObjReferenceGroup>().GetReference<TreasureChest>();
+            foreach (var command in Until(16, "tap 魔術書")) chest.Run(command);
+            Assert.True(tbox.IsOpen);
+            chest.Run("close");
+            Assert.False(tbox.IsOpen);
+
+            var box = new Player(17, new StringWriter());
+            var wbox = box.Manager.GetComponent<ObjReferenceGroup>().GetReference<WoodenBox>();
+            foreach (var command in new[] { "left", "tap 木箱", "send", "tap 木箱の蓋" }) box.Run(command);
+            Assert.True(wbox.IsOpen);
+            box.Run("close");
+            Assert.False(wbox.IsOpen);
         }
 
         [Fact]

@@ -17,6 +17,7 @@ namespace EscapeSystem
         public class TextData
         {
             public TextEvent start = new TextEvent();
+            public TextEvent end = new TextEvent();
             public List<DataObj> dataobjs;
         }
 

@@ -43,6 +43,12 @@ namespace TenkeyBase
 			yield return StartCoroutine(base.ITenkeyErrActive());
 			NGUIExtention.SetActive(display_label, true);
 		}
+		public override void PushedKeyClear()
+		{
+			base.PushedKeyClear();
+			label = string.Empty;
+			display_label.text = label;
+		}
 		public override void OnClearKey()
 		{
 			AudioController.Play("Tenkey_Btn");

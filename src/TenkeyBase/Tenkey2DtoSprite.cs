@@ -64,6 +64,17 @@ namespace TenkeyBase
 
 
 		}
+		public override void PushedKeyClear()
+		{
+			base.PushedKeyClear();
+			// Every slot goes back to the empty sprite.
+			displays.ForEach(delegate(UI2DSprite display) 
+				{
+					display.sprite2D = sprites[0];
+				}
+			);
+			tapcount = 0;
+		}
 		public override void OnEnterKey()
 		{
 			AudioController.Play("Tenkey_Btn");

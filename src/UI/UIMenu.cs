@@ -154,7 +154,8 @@ namespace UI
         }
 
         /// <summary>
-        /// If the hint web view is open, Back only closes it and brings the rectangle ad back.
+        /// If the hint web view is open, Back only closes it and its close button and brings the
+        /// rectangle ad back.
         /// Otherwise the whole menu closes.
         /// </summary>
         public void OnBack()
@@ -203,6 +204,7 @@ namespace UI
             else
             {
                 hintwebview.Hide();
+                hintclose.SetActive(false);
                 if(Singleton<AdManager>.Instance != null)
                 {
                     Singleton<AdManager>.Instance.RectangleShow("レクタングル");
@@ -313,9 +315,9 @@ namespace UI
             AudioController.Play("UI_Btn");
             // The answer button is turned off after one use.
             IsAnswewr = true;
-            button.answer.SetActive(false,false);
             if (button.answer != null)
             {
+                    button.answer.SetActive(false,false);
                     button.answer.EventExecute();
             }
         }

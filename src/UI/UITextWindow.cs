@@ -156,8 +156,8 @@ namespace UI
 
 
         /// <summary>
-        /// Stopping also resets the button state and shows the bottom toolbar again, even when
-        /// nothing was running.
+        /// Stopping a running dialogue clears its text. Stopping also resets the button state and
+        /// shows the bottom toolbar again, even when nothing was running.
         /// </summary>
         private void StopCoroutine()
         {
@@ -165,6 +165,7 @@ namespace UI
             {
                 StopCoroutine(nowmethod);
                 nowmethod = null;
+                windowlabel.Label = string.Empty;
 
                 IsActive = false;
             }
@@ -177,8 +178,8 @@ namespace UI
 
 
         /// <summary>
-        /// Runs the set's start hooks, then each line in order, then the start hooks again at the
-        /// end. Missing data is logged and ends at once, without showing the window.
+        /// Runs the set's start hooks, then each line in order, then the set's end hooks. Missing
+        /// data is logged and ends at once, without showing the window.
         /// </summary>
         private IEnumerator ISendText(string leveltag, string calltag, bool issendbutton, float waittime)
         {
@@ -234,8 +235,10 @@ namespace UI
                 //	ウィンドウにテキストを表示していく
                 if (sendspeed > 0)
                 {
-                    // The send button shows during typing so the player can skip to the full line.
+                    // The send button shows and takes taps during typing so the player can skip to
+                    // the full line.
                     IsSendButton = true;
+                    IsSendButtonColl = true;
 
                     for (int j = 0; j < textdata.text.Length; j++)
                     {
@@ -313,16 +316,16 @@ namespace UI
                 manager.GetUIManager.ToolBar.IsToolBarActive(ToolBarType.Bottom, true);
             }
 
-            // The set's start hooks run again here, not any end hooks.
-            if (textdatas.start.action != null)
+            // The set's end hooks run here.
+            if (textdatas.end.action != null)
             {
-                textdatas.start.action();
+                textdatas.end.action();
             }
 
-            //	開始コルーチン
-            if (textdatas.start.ienumerator != null)
+            //	終了コルーチン
+            if (textdatas.end.ienumerator != null)
             {
-                yield return StartCoroutine(textdatas.start.ienumerator);
+                yield return StartCoroutine(textdatas.end.ienumerator);
             }
 
             yield return null;
@@ -380,7 +383,8 @@ namespace UI
 
         /// <summary>
         /// Applies one line's portrait, name plate and speed. A missing name hides the plate but
-        /// does not clear its text. A setting of zero or below means the line is shown instantly.
+        /// does not clear its text; a name shows it again. A setting of zero or below means the line
+        /// is shown instantly.
         /// </summary>
         private void TextWindowSetting(TextDataAsset.DataObj dataobj)
         {
@@ -401,6 +405,7 @@ namespace UI
             }
             else
             {
+                nameplate.IsActive = true;
                 nameplate.Label = dataobj.charaname;
             }
 

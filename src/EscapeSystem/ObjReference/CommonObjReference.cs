@@ -461,6 +461,7 @@ namespace EscapeSystem.ObjReference
             {
                 lids[0].IsActive = true;
                 lids[1].IsActive = false;
+                IsOpen = false;
             }
 
             if (OnClose != null)
@@ -639,6 +640,7 @@ namespace EscapeSystem.ObjReference
             {
                 lids[0].IsActive = true;
                 lids[1].IsActive = false;
+                IsOpen = false;
             }
 
             if (OnClose != null)

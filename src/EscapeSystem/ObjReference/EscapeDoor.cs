@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 namespace EscapeSystem.ObjReference
 {
@@ -37,12 +38,13 @@ namespace EscapeSystem.ObjReference
             // The clear fade is used only when the "clearanima" pref is "on"; the default is off.
             clearanima = PlayerPrefs.GetString("clearanima", "off") == "on";
             {
-                // The pref holds "min,max" seconds. A value without a comma throws on index 1, and
-                // parts that fail to parse stay 0.
+                // The pref holds "min,max" seconds, read with a dot as the decimal point whatever the
+                // device's locale. A value without a comma throws on index 1, and parts that fail to
+                // parse stay 0.
                 string setting = PlayerPrefs.GetString("fadetime", "2.8,3.0");
                 float mintime = 0f, maxtime = 0f;
-                float.TryParse(setting.Split(',')[0], out mintime);
-                float.TryParse(setting.Split(',')[1], out maxtime);
+                float.TryParse(setting.Split(',')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out mintime);
+                float.TryParse(setting.Split(',')[1], NumberStyles.Float, CultureInfo.InvariantCulture, out maxtime);
                 fadetime = UnityEngine.Random.Range(mintime, maxtime);
             }
             manager = _manager;
