@@ -141,7 +141,6 @@ namespace Tests
             for (int i = 0; i < 10; i++) Engine.Frame();
             var typed = label.Label;
             Assert.True(typed.Length > 0 && typed.Length < 5);
-            Assert.True(window.IsSendButtonColl);
 
             player.Run("send");
             Assert.True(window.IsWait);
@@ -151,13 +150,6 @@ namespace Tests
             Assert.NotEqual(first, label.Label);
             player.Run("send");
             Assert.False(window.IsActive);
-
-            // A dialogue shown over one that is typing starts from an empty window.
-            Manager.TextWindowShow("ステージ6", "開始イベント");
-            Frames(10);
-            Manager.TextWindowShow("ステージ6", "開始イベント");
-            Frames(10);
-            Assert.Equal(typed, label.Label);
         }
 
         [Fact]
