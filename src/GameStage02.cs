@@ -132,7 +132,7 @@ public class GameStage02 : BaseGameManager
     public void OnUpCandle()
     {
         // Any one lit flame counts as lit, so the text shows lit once the flames are turned on.
-        bool is_fireon = fireefects.Count(fireefect => fireefect.IsActive) >= 1 ? true : false;
+        bool is_fireon = fireefects.Count(fireefect => fireefect.IsActive) >= 1;
         GetUpScreen.Show("ろうそく");
         TextWindowShow("ステージ2", is_fireon ? "ろうそく火有り" : "ろうそく火無し");
 
@@ -233,7 +233,7 @@ public class GameStage02 : BaseGameManager
     private void AnswerCheck(List<string> pushedkey)
     {
         //クリア
-        if (pushedkey.ListEqual<string>(answer))
+        if (pushedkey.ListEqual(answer))
         {
             // Locked until StoneInputEventEnd after the stone animation.
             EventLock(ToolBarType.All, true);

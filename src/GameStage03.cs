@@ -98,7 +98,7 @@ public class GameStage03 : BaseGameManager
     private void AnswerCheck(List<string> pushedkey)
     {
         //クリア
-        if (pushedkey.ListEqual<string>(answer))
+        if (pushedkey.ListEqual(answer))
         {
             // Locked until StoneInputEventEnd; a wrong answer does nothing here.
             EventLock(ToolBarType.All, true);

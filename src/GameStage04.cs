@@ -129,7 +129,7 @@ public class GameStage04 : BaseGameManager
     private void AnswerCheck(List<string> pushedkey)
     {
         //クリア
-        if (pushedkey.ListEqual<string>(answer))
+        if (pushedkey.ListEqual(answer))
         {
             // Set at once so the frozen-door text stops even while the melt sequence is still
             // running.

@@ -190,7 +190,7 @@ public class GameStage09: BaseGameManager
 
         GetUpScreen.Show("弓矢(アイテム)");
 
-        GetUpScreen.RemoveUpObj(new string[] { "弓(アイテム)", "矢(アイテム)" });
+        GetUpScreen.RemoveUpObj("弓(アイテム)", "矢(アイテム)");
     }
 
     #region 魔術書

@@ -239,7 +239,7 @@ public class GameStage11 : BaseGameManager
         //切れ端表示
         GetUpScreen.Show("切れ端(アイテム)");
 
-        GetUpScreen.RemoveUpObj(new string[] { "切れ端左(アイテム)", "切れ端右(アイテム)" });
+        GetUpScreen.RemoveUpObj("切れ端左(アイテム)", "切れ端右(アイテム)");
     }
 
 

@@ -43,8 +43,8 @@ public class GameStage13 : BaseGameManager
 
 		UpObj upchest = GetUpScreen.GetUpObj("St13_宝箱");
 		upchest.AddCloseEvent(ChestClose);
-		chestlids.Add((IObjEvent)upchest.GetUpObjEvent("開ける"));
-		chestlids.Add((IObjEvent)upchest.GetUpObjEvent("閉める"));
+		chestlids.Add(upchest.GetUpObjEvent("開ける"));
+		chestlids.Add(upchest.GetUpObjEvent("閉める"));
 		chestlock = upchest.GetUpObjEvent("錠前");
 		itemcards = upchest.GetUpObjEvent("カード");
 		itemkey = GetUpScreen.GetUpObjEvent("樽", "鍵");

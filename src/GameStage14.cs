@@ -38,8 +38,8 @@ public class GameStage14 : BaseGameManager
 		itemshovel = GetBgObj.GetBgObjEvent("空の門", "シャベル");
 		itemclock = GetUpScreen.GetUpObjEvent("地面", "懐中時計");
 		GetUpScreen.GetUpObj("懐中時計(アイテム)").AddCloseEvent(ClockClose);
-		clocks.Add((IObjEvent)GetUpScreen.GetUpObjEvent("懐中時計(アイテム)", "開ける"));
-		clocks.Add((IObjEvent)GetUpScreen.GetUpObjEvent("懐中時計(アイテム)", "閉める"));
+		clocks.Add(GetUpScreen.GetUpObjEvent("懐中時計(アイテム)", "開ける"));
+		clocks.Add(GetUpScreen.GetUpObjEvent("懐中時計(アイテム)", "閉める"));
 		upsoil = GetUpScreen.GetUpObjEvent("地面", "掘る");
 		upsoilhole = GetUpScreen.GetUpObjEvent("地面", "穴");
 

@@ -38,22 +38,22 @@ public class GameStage15 : BaseGameManager
 
 		UpObj upbox = GetUpScreen.GetUpObj("箱");
 		upbox.AddCloseEvent(BoxClose);
-		upboxs.Add((IObjEvent)upbox.GetUpObjEvent("開ける"));
-		upboxs.Add((IObjEvent)upbox.GetUpObjEvent("閉める"));
+		upboxs.Add(upbox.GetUpObjEvent("開ける"));
+		upboxs.Add(upbox.GetUpObjEvent("閉める"));
 
 		UpObj upgrass = GetUpScreen.GetUpObj("草");
 		grass = upgrass.GetUpObjEvent("本体");
 		rotegrass = upgrass.GetObjComponent<TweenPosition>();
-		rotegrass.SetOnFinished(new EventDelegate.Callback(GrassTweenFinish));
-		itemhammers.Add((IObjEvent)GetUpScreen.GetUpObjEvent("草", "ハンマー1"));
-		itemhammers.Add((IObjEvent)GetUpScreen.GetUpObjEvent("草", "ハンマー2"));
-		itemhammers.Add((IObjEvent)GetUpScreen.GetUpObjEvent("草", "ハンマー3"));
+		rotegrass.SetOnFinished(GrassTweenFinish);
+		itemhammers.Add(GetUpScreen.GetUpObjEvent("草", "ハンマー1"));
+		itemhammers.Add(GetUpScreen.GetUpObjEvent("草", "ハンマー2"));
+		itemhammers.Add(GetUpScreen.GetUpObjEvent("草", "ハンマー3"));
 		itemsword = GetUpScreen.GetUpObjEvent("箱", "剣");
 		possword = itemsword.GetObjComponent<TweenPosition>();
-		possword.SetOnFinished(new EventDelegate.Callback(SwordTweenFinish));
+		possword.SetOnFinished(SwordTweenFinish);
 
-		bgswords.Add((IObjEvent)GetBgObj.GetBgObjEvent("空の門", "台座"));
-		bgswords.Add((IObjEvent)GetBgObj.GetBgObjEvent("空の門", "台座(剣有り)"));
+		bgswords.Add(GetBgObj.GetBgObjEvent("空の門", "台座"));
+		bgswords.Add(GetBgObj.GetBgObjEvent("空の門", "台座(剣有り)"));
 
 		GetUpScreen.GetUpObj("ハンマー(アイテム)").AddShowEvent(() => { TextWindowShow("ステージ15", "金槌_通常"); });
 		GetUpScreen.GetUpObj("ハンマーズーム(アイテム)").AddShowEvent(() => { TextWindowShow("ステージ15", "金槌_拡大"); });

@@ -52,14 +52,14 @@ public class GameStage19 : BaseGameManager
         itemicebook = GetUpScreen.GetUpObjEvent("空家前の棚", "氷の本");
         // These adds fix the upstonegems order, which the indexed clay lookups do not share; only
         // SearchTag is used to find a gem.
-        upstonegems.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("入力装置", "赤のジェム"));
-        upstonegems.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("入力装置", "黄のジェム"));
-        upstonegems.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("入力装置", "氷のジェム"));
-        upclays.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("粘土(アイテム)", "通常"));
-        upclays.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("粘土(アイテム)", "くぼみ"));
-        upclays.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("粘土(アイテム)", "赤のジェム"));
-        upclays.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("粘土(アイテム)", "水入り"));
-        upclays.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("粘土(アイテム)", "氷のジェム"));
+        upstonegems.Add(GetUpScreen.GetUpObjEvent("入力装置", "赤のジェム"));
+        upstonegems.Add(GetUpScreen.GetUpObjEvent("入力装置", "黄のジェム"));
+        upstonegems.Add(GetUpScreen.GetUpObjEvent("入力装置", "氷のジェム"));
+        upclays.Add(GetUpScreen.GetUpObjEvent("粘土(アイテム)", "通常"));
+        upclays.Add(GetUpScreen.GetUpObjEvent("粘土(アイテム)", "くぼみ"));
+        upclays.Add(GetUpScreen.GetUpObjEvent("粘土(アイテム)", "赤のジェム"));
+        upclays.Add(GetUpScreen.GetUpObjEvent("粘土(アイテム)", "水入り"));
+        upclays.Add(GetUpScreen.GetUpObjEvent("粘土(アイテム)", "氷のジェム"));
         GetUpScreen.GetUpObj("赤のジェム(アイテム)").AddShowEvent(RedGemText);
         GetUpScreen.GetUpObj("黄のジェム(アイテム)").AddShowEvent(YellowGemText);
         GetUpScreen.GetUpObj("氷のジェム(アイテム)").AddShowEvent(IceGemText);

@@ -44,12 +44,12 @@ public class GameStage20 : BaseGameManager
 
         GetAmbienteLight.SetLightColor("暁");
         GetAmbienteLight.LerpLightColor("夜", 0.25f);
-        itemmemos.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("池", "メモ"));
-        itemmemos.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("樽の中", "メモ"));
+        itemmemos.Add(GetUpScreen.GetUpObjEvent("池", "メモ"));
+        itemmemos.Add(GetUpScreen.GetUpObjEvent("樽の中", "メモ"));
         barrellidbreak = GetUpScreen.GetUpObjEvent("樽", "蓋壊れた");
         barrelinlid = GetUpScreen.GetUpObjEvent("樽の中", "蓋");
-        barrelprats.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("樽の中", "荷物1"));
-        barrelprats.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("樽の中", "荷物2"));
+        barrelprats.Add(GetUpScreen.GetUpObjEvent("樽の中", "荷物1"));
+        barrelprats.Add(GetUpScreen.GetUpObjEvent("樽の中", "荷物2"));
         tweenbarrelprats.Add(new GameExtention.TweenObj(barrelprats[0].GetTransform.gameObject));
         // Both tweens share BarrelPratsFinish, which decides from active state which item just
         // left.

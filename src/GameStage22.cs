@@ -40,8 +40,8 @@ public class GameStage22 : BaseGameManager
         GetAmbienteLight.LerpLightColor("暁", 0.15f);
         GetAmbienteLight.SetLightIntensity(1.15f);
         itemtorch = GetBgObj.GetBgObjEvent("街道", "松明");
-        insects.Add((EscapeSystem.IObjEvent)GetBgObj.GetBgObjEvent("遺跡", "光虫"));
-        insects.Add((EscapeSystem.IObjEvent)GetUpScreen.GetUpObjEvent("壁画", "光虫"));
+        insects.Add(GetBgObj.GetBgObjEvent("遺跡", "光虫"));
+        insects.Add(GetUpScreen.GetUpObjEvent("壁画", "光虫"));
         effectinsect = insects[1].GetObjComponent<ParticleFinishEvent>();
         muralsprite = GetUpScreen.GetUpObjEvent("壁画", "暗号").GetObjComponent<TweenAlpha>();
         // The mural code fading in marks the end of the torch sequence.

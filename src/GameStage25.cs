@@ -191,7 +191,7 @@ public class GameStage25 : BaseGameManager
         PostData clearstage = new PostData("clearstage", 25);
         StartCoroutine(DataTransmission.LogToServer(false, new PostData[] { clearstage }));
 
-        string cleartag = PublicMethod.StringBuild(new object[] { "ステージ25_クリア" });
+        string cleartag = PublicMethod.StringBuild("ステージ25_クリア");
         PlayerPrefs.SetInt(cleartag, 1);
 
         yield return new WaitForSeconds(0.25f);
@@ -260,7 +260,7 @@ public class GameStage25 : BaseGameManager
             return;
         }
 
-        GetItem.ItemUsedToFrame(new string[] { "緑の魔術書(アイテム)" });
+        GetItem.ItemUsedToFrame("緑の魔術書(アイテム)");
         allfogs.ForEach(allfog => allfog.IsActive = false);
         // Fog objects are hidden immediately; the toolbar is unlocked in IAllFogTweenFinish after
         // the overlay fade and message.
@@ -292,7 +292,7 @@ public class GameStage25 : BaseGameManager
             return;
         }
 
-        GetItem.ItemUsed(new string[] { "ブロックLAND(アイテム)" });
+        GetItem.ItemUsed("ブロックLAND(アイテム)");
         upblock.IsActive = true;
         TextWindowShow("ステージ25", "ブロックセット");
     }
@@ -397,7 +397,7 @@ public class GameStage25 : BaseGameManager
     {
         // A correct sequence is accepted as soon as it matches, even before the device is
         // otherwise full.
-        if (MyExtention.ListEqual(pushedkey, answers))
+        if (pushedkey.ListEqual(answers))
         {
             EventLock(UI.ToolBarType.All, true);
             input.IsAnswer = true;
@@ -415,7 +415,7 @@ public class GameStage25 : BaseGameManager
         yield return new WaitForSeconds(0.5f);
         GetUpScreen.Show("箱");
         // The input close-up is removed after solving so it cannot be shown again.
-        GetUpScreen.RemoveUpObj(new string[] { "入力装置" });
+        GetUpScreen.RemoveUpObj("入力装置");
         yield return new WaitForSeconds(0.5f);
         upboxs.ForEach(element => element.IsActive = element.SearchTag == "閉める");
         yield return null;

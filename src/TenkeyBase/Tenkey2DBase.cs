@@ -27,7 +27,7 @@ namespace TenkeyBase
 			SetEvent(pushedevent);
 			// Colliders are collected once, so the keys can be locked during an error or after
 			// success.
-			List<Collider2D> temps = gameObject.GetComponentsInChildren<Collider2D>().ToList<Collider2D>();
+			List<Collider2D> temps = gameObject.GetComponentsInChildren<Collider2D>().ToList();
 			temps.ForEach(delegate(Collider2D temp) 
 				{
 					coll2ds.Add(temp);

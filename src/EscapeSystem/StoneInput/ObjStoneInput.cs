@@ -20,7 +20,7 @@ namespace EscapeSystem.StoneInput
         {
             if(endevent != null)
                 endevent();
-            ((UITweener)input).SetActive(false);
+            input.SetActive(false);
         }
 
         public void EventStart()
