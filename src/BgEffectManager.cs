@@ -64,7 +64,7 @@ public class BgEffectManager : MonoBehaviour {
     public IEnumerator Init(BaseGameManager instance)
     {
         manager = instance;
-        GetCacheTransform = base.transform;
+        GetCacheTransform = transform;
 
         // Finds the first child named "Cloud"; if none exists bgcloud stays null and the next line
         // throws.
@@ -98,7 +98,7 @@ public class BgEffectManager : MonoBehaviour {
     /// </summary>
     public IEnumerator Init()
     {
-        GetCacheTransform = base.transform;
+        GetCacheTransform = transform;
         createrange = new Rect(ranges[0].localPosition, new Vector2(ranges[1].localPosition.x - ranges[0].localPosition.x, ranges[1].localPosition.y - ranges[0].localPosition.y));
         List<BgEffectGroup> temps = transform.GetAllChildren<BgEffectGroup>(true);
         temps.ForEach(temp => groups.Add(temp));

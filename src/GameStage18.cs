@@ -206,7 +206,7 @@ public class GameStage18 : BaseGameManager
         GetUIManager.GetTextWindow.OnClose();
         GetItem.ItemUsed("ロープ(アイテム)");
         pulleyparts[0].IsActive = true;
-        pulleyparts[2].IsActive = false; ;
+        pulleyparts[2].IsActive = false;
         bgpulley[0].IsActive = false;
         bgpulley[1].IsActive = true;
     }

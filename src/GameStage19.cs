@@ -14,23 +14,23 @@ public class GameStage19 : BaseGameManager
     /// <summary>
     /// 石壁画の黄
     /// </summary>
-    EscapeSystem.IObjEvent muralgem = null;
+    IObjEvent muralgem = null;
     /// <summary>
     /// Scene pickups for the clay and the ice book; each is hidden once its item is taken.
     /// </summary>
-    EscapeSystem.IObjEvent itemclay = null;
-    private EscapeSystem.IObjEvent itemicebook = null;
+    IObjEvent itemclay = null;
+    private IObjEvent itemicebook = null;
 
     /// <summary>
     /// Order matters: SetGem looks gems up by SearchTag, and the door puzzle starts only when all
     /// three are active.
     /// </summary>
-    private readonly List<EscapeSystem.IObjEvent> upstonegems = new List<EscapeSystem.IObjEvent>();
+    private readonly List<IObjEvent> upstonegems = new List<IObjEvent>();
     /// <summary>
     /// Indexed by clay state: 0 plain, 1 dented, 2 red gem, 3 with water, 4 ice gem. Callbacks
     /// below read fixed indices, so keep this order.
     /// </summary>
-    private readonly List<EscapeSystem.IObjEvent> upclays = new List<EscapeSystem.IObjEvent>();
+    private readonly List<IObjEvent> upclays = new List<IObjEvent>();
 
 
     /// <summary>

@@ -21,16 +21,16 @@ public class GameStage20 : BaseGameManager
     /// <summary>
     /// メモの紙
     /// </summary>
-    readonly List<EscapeSystem.IObjEvent> itemmemos = new List<EscapeSystem.IObjEvent>();
+    readonly List<IObjEvent> itemmemos = new List<IObjEvent>();
 
-    EscapeSystem.IObjEvent barrellidbreak = null;
-    EscapeSystem.IObjEvent barrelinlid = null;
+    IObjEvent barrellidbreak = null;
+    IObjEvent barrelinlid = null;
     /// <summary>
     /// Two items inside the barrel, removed top first: index 1 before index 0.
     /// </summary>
-    readonly List<EscapeSystem.IObjEvent> barrelprats = new List<EscapeSystem.IObjEvent>();
-    readonly List<GameExtention.TweenObj> tweenbarrelprats = new List<GameExtention.TweenObj>();
-    EscapeSystem.IObjEvent itemhammer = null;
+    readonly List<IObjEvent> barrelprats = new List<IObjEvent>();
+    readonly List<TweenObj> tweenbarrelprats = new List<TweenObj>();
+    IObjEvent itemhammer = null;
     TweenPosition poshammer = null;
 
     WoodenBox wbox = null;
@@ -50,11 +50,11 @@ public class GameStage20 : BaseGameManager
         barrelinlid = GetUpScreen.GetUpObjEvent("樽の中", "蓋");
         barrelprats.Add(GetUpScreen.GetUpObjEvent("樽の中", "荷物1"));
         barrelprats.Add(GetUpScreen.GetUpObjEvent("樽の中", "荷物2"));
-        tweenbarrelprats.Add(new GameExtention.TweenObj(barrelprats[0].GetTransform.gameObject));
+        tweenbarrelprats.Add(new TweenObj(barrelprats[0].GetTransform.gameObject));
         // Both tweens share BarrelPratsFinish, which decides from active state which item just
         // left.
         tweenbarrelprats[0].SetFinishEvent(TweenObjExtention.TweenerType.Alpha, BarrelPratsFinish);
-        tweenbarrelprats.Add(new GameExtention.TweenObj(barrelprats[1].GetTransform.gameObject));
+        tweenbarrelprats.Add(new TweenObj(barrelprats[1].GetTransform.gameObject));
         tweenbarrelprats[1].SetFinishEvent(TweenObjExtention.TweenerType.Alpha, BarrelPratsFinish);
 
         wbox = GetObjReference.GetReference<WoodenBox>();

@@ -16,9 +16,9 @@ public class GameStage21 : BaseGameManager
     /// </summary>
     readonly List<string> answer = new List<string> { "04", "06", "03", "07" };
 
-    EscapeSystem.IObjEvent itemfilm = null;
-    EscapeSystem.IObjEvent windowfilm = null;
-    EscapeSystem.IObjEvent window = null;
+    IObjEvent itemfilm = null;
+    IObjEvent windowfilm = null;
+    IObjEvent window = null;
     Collider2D windowcoll = null;
     Collider2D windowfilmcoll = null;
     SpriteRenderer filmsprite = null;

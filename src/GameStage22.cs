@@ -18,8 +18,8 @@ public class GameStage22 : BaseGameManager
     /// </summary>
     readonly List<string> answer = new List<string> { "02", "03", "01", "02", "03" };
 
-    private EscapeSystem.IObjEvent itemtorch = null;
-    readonly List<EscapeSystem.IObjEvent> insects = new List<EscapeSystem.IObjEvent>();
+    private IObjEvent itemtorch = null;
+    readonly List<IObjEvent> insects = new List<IObjEvent>();
     /// <summary>
     /// Particle effect on the close-up insect; it plays when the mural view opens and stops once
     /// the torch is used.

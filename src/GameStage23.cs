@@ -58,7 +58,7 @@ public class GameStage23 : BaseGameManager
         upcatlefteyes.Add(GetUpScreen.GetUpObjEvent("猫", "夜の左目"));
         bgcat = GetBgObj.GetBgObjEvent("空の門", "猫");
 
-        EscapeSystem.UpObj upbox = GetUpScreen.GetUpObj("箱");
+        UpObj upbox = GetUpScreen.GetUpObj("箱");
         upbox.AddCloseEvent(BoxClose);
         upboxs.Add(upbox.GetUpObjEvent("昼"));
         upboxs.Add(upbox.GetUpObjEvent("夜"));

@@ -23,7 +23,7 @@ public class ParticleFinishEvent : MonoBehaviour
         // reference.
         if (self == null)
         {
-            base.enabled = false;
+            enabled = false;
             return;
         }
     }

@@ -81,9 +81,9 @@ public class Tablet : MonoBehaviour
 			MyExtention.SetActive(pusheffect, false);
 		}
 		
-		SetEffectActive(Tablet.Effect.Alert,  true);
+		SetEffectActive(Effect.Alert,  true);
 		yield return new WaitForSeconds(0.5f);
-		SetEffectActive(Tablet.Effect.Alert,  false);
+		SetEffectActive(Effect.Alert,  false);
 		
 		if(callback != null)
 			callback ();

@@ -46,7 +46,7 @@ namespace TenkeyBase
 				push.SetActive(false);
 
 			int number = 0;
-			int.TryParse(this.gameObject.name, out number);
+			int.TryParse(gameObject.name, out number);
 			Number = number;
 		}
 		public void ButtonSwitch(bool ispush)

@@ -370,7 +370,7 @@ namespace UI
             dragover = true;
         }
 
-        System.Collections.IEnumerator nowmethod;
+        IEnumerator nowmethod;
 
         public void OnClose()
         {

@@ -23,7 +23,7 @@ namespace EscapeSystem.StoneInput
             get
             {
                 if (cache == null)
-                    cache = base.transform;
+                    cache = transform;
                 return cache;
             }
         }
@@ -41,7 +41,7 @@ namespace EscapeSystem.StoneInput
                 // Parsed from the object name on first read; a name that is not a number leaves 0,
                 // and because -1 is no longer stored, the parse is never retried.
                 if (index == -1)
-                    int.TryParse(base.gameObject.name, out index);
+                    int.TryParse(gameObject.name, out index);
                 return index;
             }
         }

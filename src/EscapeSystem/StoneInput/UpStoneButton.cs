@@ -15,7 +15,7 @@ namespace EscapeSystem.StoneInput
             get
             {
                 if (cachetransform == null)
-                    cachetransform = base.transform;
+                    cachetransform = transform;
                 return cachetransform;
             }
         }
@@ -40,7 +40,7 @@ namespace EscapeSystem.StoneInput
             {
                 // Caches the object name, which UpStoneInputBase parses as a one-based key number.
                 if (string.IsNullOrEmpty(pushedbutton))
-                    pushedbutton = base.gameObject.name;
+                    pushedbutton = gameObject.name;
                 return pushedbutton;
             }
         }
@@ -60,14 +60,14 @@ namespace EscapeSystem.StoneInput
             get
             {
                 if (coll2d == null)
-                    coll2d = base.gameObject.gameObject.GetComponent<Collider2D>();
+                    coll2d = GetComponent<Collider2D>();
                 // Throws when the object has no Collider2D, whereas the setter then does nothing.
                 return coll2d.enabled;
             }
             set
             {
                 if (coll2d == null)
-                    coll2d = base.gameObject.gameObject.GetComponent<Collider2D>();
+                    coll2d = GetComponent<Collider2D>();
                 if (coll2d != null)
                     coll2d.enabled = value;
             }

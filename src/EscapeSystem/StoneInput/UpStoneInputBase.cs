@@ -32,7 +32,7 @@ namespace EscapeSystem.StoneInput
         {
             // Clearing leaves pushedkey empty, and IScale then writes into it by index, so entries
             // must be added again before the next press.
-            this.pushedkey.Clear();
+            pushedkey.Clear();
         }
 
         //ボタン押しイベント
@@ -88,7 +88,7 @@ namespace EscapeSystem.StoneInput
             index -= 1;
             // Each entry reads "01" for on and "00" for off; the answer check sees the list right
             // after every toggle.
-            this.pushedkey[index] = button.IsSwitch ? "01" : "00";
+            pushedkey[index] = button.IsSwitch ? "01" : "00";
             if (OnAnswerCheck != null)
                 OnAnswerCheck(pushedkey);
 
