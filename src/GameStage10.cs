@@ -151,7 +151,7 @@ public class GameStage10 : BaseGameManager
             // Each frame lerps from the already-lerped colour, so alpha approaches 1 faster than
             // linearly. For example, at diff 0.5 the step covers half of the remaining gap. Every
             // ripple gets the same colour.
-            color = Color.Lerp(color, colorto, ( diff)/ interval);
+            color = Color.Lerp(color, colorto, diff / interval);
             for (int i = 0; i < ripples.Count; i++)
             {
                 ripples[i].material.SetColor("_Color", color);

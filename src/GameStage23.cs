@@ -208,13 +208,13 @@ public class GameStage23 : BaseGameManager
         // night -30 to day +30, then +30 to -30.
         rotalever.cachedTransform.localRotation = Quaternion.Euler(0f, 0f, isnight ? -30f : 30f);
         rotalever.from = new Vector3(0f, 0f, isnight ? -30f : 30f);
-        rotalever.to = new Vector3(0f, 0f, !isnight ? -30f : 30f);
+        rotalever.to = new Vector3(0f, 0f, isnight ? 30f : -30f);
         StartCoroutine(ILeverTweenFinish());
     }
     private IEnumerator ILeverTweenFinish()
     {
         string texttag = isnight ? "夜になった時" : "昼になった時";
-        string day = !isnight ? "昼" : "夜";
+        string day = isnight ? "夜" : "昼";
 
         CameraFade.IsLoadingTextShow = false;
         CameraFade.SetFadeTexture(0);
