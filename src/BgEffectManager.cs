@@ -172,6 +172,6 @@ public class BgEffectManager : MonoBehaviour {
     void CloudTweenFinish(EffectCloud effectcloud)
     {
         int index = UnityEngine.Random.Range(0, clouds.Count);
-        effectcloud.GetSprite = clouds[index].sprite;
+        effectcloud.SetSprite = clouds[index].sprite;
     }
 }

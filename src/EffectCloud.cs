@@ -31,7 +31,7 @@ public class EffectCloud : MonoBehaviour
     /// <summary>
     /// 雲の画像を差し替える
     /// </summary>
-    public Sprite GetSprite
+    public Sprite SetSprite
     {
         set { GetRenderer.sprite = value; }
     }

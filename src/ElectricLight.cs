@@ -25,12 +25,12 @@ public class ElectricLight : MonoBehaviour {
         AudioController.Play("St09_Pulls");
         // The collider stays off until the move finishes, so a pull cannot be repeated mid-move.
         upobj.GetColl.enabled = false;
-        int num = 0;
-        int.TryParse(upobj.ObjName, out num);
-        int pointcount = pointcounts[num];
+        int cable = 0;
+        int.TryParse(upobj.ObjName, out cable);
+        int pointcount = pointcounts[cable];
         // With 3 heights the counts cycle 0,1,2,0.
         pointcount = pointcount < heights.Count - 1 ? pointcount + 1 : 0;
-        pointcounts[num] = pointcount;
+        pointcounts[cable] = pointcount;
         // The callback sees the counts already updated, before the cable has moved.
         if (lightheight_delegate != null) lightheight_delegate(pointcounts);
         StartCoroutine(ICableMove(upobj, heights[pointcount]));
@@ -44,12 +44,11 @@ public class ElectricLight : MonoBehaviour {
         while (diff <= interval)
         {
             diff = Time.timeSinceLevelLoad - starttime;
-            Vector3 temp = upobj.LocalPosition;
+            Vector3 pos = upobj.LocalPosition;
             // Lerps from the current position each frame, so the cable eases in and reaches the
             // target exactly once diff passes 0.25 s.
-            float to = Mathf.Lerp(temp.y, height, diff / interval);
-            temp.y = to;
-            upobj.LocalPosition = temp;
+            pos.y = Mathf.Lerp(pos.y, height, diff / interval);
+            upobj.LocalPosition = pos;
             yield return null;
         }
         upobj.GetColl.enabled = true;

@@ -67,8 +67,7 @@ public class GameStage09: BaseGameManager
         {
             // The same bow-and-arrow item shows different text once FireMagic has switched on the
             // fire effect.
-            string str = fireeffect.IsActive ? "弓矢_炎" : "弓矢_通常";
-            TextWindowShow("ステージ9", str);
+            TextWindowShow("ステージ9", fireeffect.IsActive ? "弓矢_炎" : "弓矢_通常");
         });
 
         GetUpScreen.GetUpObj("赤の魔術書(アイテム)").AddShowEvent(() =>

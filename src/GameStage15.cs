@@ -21,7 +21,7 @@ public class GameStage15 : BaseGameManager
 	private IObjEvent itemsword;
 	private List<IObjEvent> upboxs = new List<IObjEvent>();
 	private IObjEvent grass;
-	private TweenPosition rotegrass;
+	private TweenPosition posgrass;
 	private int tapcount;
 	private List<IObjEvent> bgswords = new List<IObjEvent>();
 
@@ -43,8 +43,8 @@ public class GameStage15 : BaseGameManager
 
 		UpObj upgrass = GetUpScreen.GetUpObj("草");
 		grass = upgrass.GetUpObjEvent("本体");
-		rotegrass = upgrass.GetObjComponent<TweenPosition>();
-		rotegrass.SetOnFinished(GrassTweenFinish);
+		posgrass = upgrass.GetObjComponent<TweenPosition>();
+		posgrass.SetOnFinished(GrassTweenFinish);
 		itemhammers.Add(GetUpScreen.GetUpObjEvent("草", "ハンマー1"));
 		itemhammers.Add(GetUpScreen.GetUpObjEvent("草", "ハンマー2"));
 		itemhammers.Add(GetUpScreen.GetUpObjEvent("草", "ハンマー3"));
@@ -76,7 +76,7 @@ public class GameStage15 : BaseGameManager
 
 	public void OnGrass()
 	{
-		rotegrass.Play();
+		posgrass.Play();
 		// Grass stays untappable while the shake tween plays. The finish handler turns it back on
 		// only for the first two taps.
 		grass.IsColl = false;
@@ -103,7 +103,7 @@ public class GameStage15 : BaseGameManager
 			itemhammers[1].IsActive = false;
 			itemhammers[2].IsActive = true;
 		}
-		rotegrass.ResetToBeginning();
+		posgrass.ResetToBeginning();
 		grass.IsColl = tapcount < 3;
 	}
 

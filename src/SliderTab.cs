@@ -30,25 +30,23 @@ public class SliderTab : MonoBehaviour {
 
     public virtual void OnSliderTab(EscapeSystem.UpObjEvent key)
     {
-        int num = 0;
-        // The number comes from the object name without "Key"; a name that does not parse gives 0.
-        int.TryParse(key.ObjName.Replace("Key", string.Empty), out num);
         AudioController.Play("Tenkey_Btn");
         key.AnimationPlay(0, "押す");
     }
     public virtual void UpSliderTab(EscapeSystem.UpObjEvent key)
     {
-        int num = 0;
-        int.TryParse(key.ObjName.Replace("Key", string.Empty), out num);
+        int tab = 0;
+        // The number comes from the object name without "Key"; a name that does not parse gives 0.
+        int.TryParse(key.ObjName.Replace("Key", string.Empty), out tab);
         key.AnimationPlay(0, "離す");
-        if (num < 10)
+        if (tab < 10)
         {
             // Converts the key number to a list index, so Key1 moves tab 0. Key0 would give -1 and
             // throw.
-            num--;
+            tab--;
             // Wraps back to point 0 after the last point.
-            slidertabs[num] = slidertabs[num] < tabpoints[num].points.Count - 1 ? slidertabs[num] + 1 : 0;
-            key.Position = tabpoints[num].points[slidertabs[num]].position;
+            slidertabs[tab] = slidertabs[tab] < tabpoints[tab].points.Count - 1 ? slidertabs[tab] + 1 : 0;
+            key.Position = tabpoints[tab].points[slidertabs[tab]].position;
         }
         else if (slidtab_delegate != null)
             slidtab_delegate(slidertabs);
@@ -84,8 +82,7 @@ public class SliderTab : MonoBehaviour {
         tenkeylamps[(int)index].IsActive = isactive;
         if (isactive)
         {
-            string str = index == Lamp.Red ? "Tenkey_Error" : "Tenkey_Open";
-            AudioController.Play(str);
+            AudioController.Play(index == Lamp.Red ? "Tenkey_Error" : "Tenkey_Open");
         }
     }
 

@@ -28,8 +28,8 @@ namespace ActTransmission
         /// <summary>
         /// datasをフォームでServerUrl/logへ送る。失敗はログに出すだけ
         /// </summary>
-        /// <param name="flag">trueなら成功した返事もログに出す（送るのはいつも）</param>
-        public static IEnumerator LogToServer(bool flag, PostData[] datas)
+        /// <param name="islog">trueなら成功した返事もログに出す（送るのはいつも）</param>
+        public static IEnumerator LogToServer(bool islog, PostData[] datas)
         {
             FormUrlEncodedContent content = new FormUrlEncodedContent(
                 datas.Select(data => new KeyValuePair<string, string>(data.key, data.value)));
@@ -44,7 +44,7 @@ namespace ActTransmission
                 string reason = task.Exception != null ? task.Exception.GetBaseException().Message : "timeout";
                 Debug.Log("LogToServer failed: " + reason);
             }
-            else if (flag)
+            else if (islog)
             {
                 Debug.Log("LogToServer: " + (int)task.Result.StatusCode + " " + task.Result.StatusCode);
             }

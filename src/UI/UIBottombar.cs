@@ -69,10 +69,10 @@ namespace UI
                     anchor = CacheGameObject.GetComponent<UIAnchor>();
                 }
 
-                var vector2 = anchor.pixelOffset;
-                vector2.y = value;
+                var offset = anchor.pixelOffset;
+                offset.y = value;
 
-                anchor.pixelOffset = vector2;
+                anchor.pixelOffset = offset;
                 // Anchors only once, so later frames do not undo a manual position.
                 anchor.runOnlyOnce = true;
 

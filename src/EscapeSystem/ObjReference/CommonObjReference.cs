@@ -609,9 +609,9 @@ namespace EscapeSystem.ObjReference
             manager.GetCommonMethod.SetEvent(CommonObjNames.WOODENBOX, WoodenBoxUp);
             manager.GetCommonMethod.SetEvent(CommonObjNames.WOODENBOXSWITCH, OnLidSwitch);
 
-            var treasure = manager.GetUpScreen.GetUpObj(CommonObjNames.WOODENBOX);
+            var box = manager.GetUpScreen.GetUpObj(CommonObjNames.WOODENBOX);
 
-            treasure.AddCloseEvent(Close);
+            box.AddCloseEvent(Close);
         }
 
         public void OnUp()

@@ -24,8 +24,8 @@ namespace EscapeSystem.StoneInput
 
             // Buttons are collected including inactive children. Each Init call appends again, so
             // calling it twice doubles the list.
-            List<UpStoneButton> buttons = transform.GetAllChildren<UpStoneButton>(true);
-            buttons.ForEach(temp => this.buttons.Add(temp));
+            List<UpStoneButton> children = transform.GetAllChildren<UpStoneButton>(true);
+            children.ForEach(button => buttons.Add(button));
         }
         //不正解
         public virtual void Err()
