@@ -141,7 +141,7 @@ public class GameStage09: BaseGameManager
         //クリア用フラグをオンにする
         IsCleared = true;
 
-        //扉の炎を非表示にする
+        //扉の炎を表示する
         GetBgEffect.IsDoorFire = true;
 
 

@@ -175,7 +175,7 @@ public class GameStage10 : BaseGameManager
         //クリア用フラグをオンにする
         IsCleared = true;
 
-        //扉の炎を非表示にする
+        //扉の炎を表示する
         GetBgEffect.IsDoorFire = true;
 
 

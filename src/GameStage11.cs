@@ -159,7 +159,7 @@ public class GameStage11 : BaseGameManager
         //クリア用フラグをオンにする
         IsCleared = true;
 
-        //扉の炎を非表示にする
+        //扉の炎を表示する
         GetBgEffect.IsDoorFire = true;
 
 

@@ -114,7 +114,7 @@ public class GameStage12 : BaseGameManager
         //クリア用フラグをオンにする
         IsCleared = true;
 
-        //扉の炎を非表示にする
+        //扉の炎を表示する
         GetBgEffect.IsDoorFire = true;
 
         //全体クリック可能にする

@@ -46,8 +46,7 @@ public static class MyExtention
     }
 
     /// <summary>
-    /// The one caller (BgEffectManager's door fire, on a ParticleSystem) passes false, and nothing
-    /// shows what true would change, so the second flag is not used.
+    /// The second flag is not used.
     /// </summary>
     public static void SetActive(this Component component, bool value, bool b)
     {

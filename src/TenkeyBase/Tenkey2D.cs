@@ -67,8 +67,8 @@ namespace TenkeyBase
 		protected override void OnEnable ()
 		{
 			base.OnEnable ();
-			// Element 1 is the success info. While it is shown, the label stays hidden.
-			if(!tenkeysysteminfo[1].activeSelf)
+			// While the success info is shown, the label stays hidden.
+			if(!tenkeysysteminfo[(int)TenkeySystemInfo.Success].activeSelf)
 			{
 				NGUIExtention.SetActive(display_label, true);
 			}

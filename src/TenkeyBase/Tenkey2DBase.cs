@@ -122,7 +122,7 @@ namespace TenkeyBase
 		{
 			// Needs at least two info objects. Re-enabling resets the error state unless success
 			// is showing.
-			if(!tenkeysysteminfo[1].activeSelf)
+			if(!tenkeysysteminfo[(int)TenkeySystemInfo.Success].activeSelf)
 			{
 				SetLampActive(TenkeySystemInfo.Err, false);
 				SetColl2DEnable(true);

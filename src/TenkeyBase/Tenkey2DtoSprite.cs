@@ -131,7 +131,7 @@ namespace TenkeyBase
 		protected override void OnEnable ()
 		{
 			base.OnEnable ();
-			if(!tenkeysysteminfo[1].activeSelf)
+			if(!tenkeysysteminfo[(int)TenkeySystemInfo.Success].activeSelf)
 			{
 				displays.ForEach(delegate(UI2DSprite display) 
 					{

@@ -70,7 +70,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
-        /// <summary>Frames per second of simulated time.</summary>
+        /// <summary>The length in seconds of one frame of simulated time (60 frames a second).</summary>
         public const float FrameTime = 1f / 60f;
 
         /// <summary>The owners of coroutines that still move: they wait on the next frame, a time or a scene

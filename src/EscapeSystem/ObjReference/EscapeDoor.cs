@@ -77,7 +77,7 @@ namespace EscapeSystem.ObjReference
 
         public void Open(bool isfirst = true)
         {
-            // A value other than isfirst plays the open animation from part-way through.
+            // With isfirst false the open animation plays from part-way through.
             AnimationPlay(isfirst ? "ドア開く" : "途中からドア開く");
         }
         

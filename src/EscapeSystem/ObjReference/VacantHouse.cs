@@ -70,7 +70,7 @@ namespace EscapeSystem.ObjReference
             // common-table line is shown.
             if (table != null)
             {
-                    table();
+                table();
             }
             else
                 manager.TextWindowShow("共通", "空き家の机アップ(通常)");

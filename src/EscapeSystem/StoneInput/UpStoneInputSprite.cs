@@ -44,7 +44,7 @@ namespace EscapeSystem.StoneInput
 			StartCoroutine(IScale(button));
 		}
 
-		protected virtual IEnumerator IScale(UpStoneButton button) 
+		protected override IEnumerator IScale(UpStoneButton button) 
 		{
 			float starttime = Time.realtimeSinceStartup;
 			float diff = Time.realtimeSinceStartup - starttime;
